@@ -76,6 +76,7 @@ namespace ScopeGLTools
         /// <param name="HT_ID">(optional) The thread ID with which the PreData_Publisher for the scope is specified to be associated with</param>
         public ModularScopeDisplay(ref GLControl GL_Display, ScopeBase.ScopeMode mode = ScopeBase.ScopeMode.OFF, uint HT_ID = 0)
         {
+            Thread_id = HT_ID;
             // Every branch copies Thread_id into the new scope, so that scope reports the same
             // thread ID as this display.
             if (mode == ScopeBase.ScopeMode.WFM)     // Select Waveform Monitor
@@ -146,6 +147,7 @@ namespace ScopeGLTools
         /// <param name="HT_ID">(optional) The Thread ID with which the PreData_Publisher for the scope is specified to be associated with</param>
         public ModularScopeDisplay(ref GLControl GL_Display, ref PreData_Publisher HT_Data_Pub, ScopeBase.ScopeMode mode = ScopeBase.ScopeMode.OFF, uint HT_ID = 0)
         {
+            Thread_id = HT_ID;
             // Same selection as the constructor above, with the publisher handed to the scope so
             // its data is fed through HT_Data_Pub.
             if (mode == ScopeBase.ScopeMode.WFM)     // Select Waveform Monitor
@@ -634,6 +636,10 @@ namespace ScopeGLTools
                 AudBitDepth = scope.Aud_BitDepth;
             #endregion
 
+            // The new scope draws into GL_Display, and each branch gives it the projection before
+            // Init, which builds the graticule from the window size.
+            GL_Display.MakeCurrent();
+
             // Each branch builds the new scope, copies the stored thread ID into it, runs Init
             // only when every value it needs is nonzero, and then applies the stored
             // configuration. Init must come before SelectConfig so that the configuration is
@@ -642,6 +648,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_WFM(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -652,6 +659,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_VTR(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -661,6 +669,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_RGB(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -670,6 +679,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_YUV(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -679,6 +689,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_HST(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(ImgWidth, ImgHeight); }
@@ -688,6 +699,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_Off(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(ImgWidth, ImgHeight); }
@@ -699,6 +711,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_OSC(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
@@ -711,6 +724,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_PPM(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
@@ -720,6 +734,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_PHA(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
@@ -729,6 +744,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_Trial(ref GL_Display);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(ImgWidth, ImgHeight); }
@@ -777,12 +793,15 @@ namespace ScopeGLTools
                 AudBitDepth = scope.Aud_BitDepth;
             #endregion
 
+            GL_Display.MakeCurrent();
+
             // Same sequence as the overload without a publisher, except that each scope is built
             // with the publisher so its data comes through HT_Data_Pub.
             if (mode == ScopeBase.ScopeMode.WFM)     // Select Waveform Monitor
             {
                 this.sBase = new Scope_WFM(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -793,6 +812,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_VTR(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -802,6 +822,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_RGB(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -812,6 +833,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_YUV(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(this.ImgWidth, this.ImgHeight); }
@@ -822,6 +844,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_HST(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(ImgWidth, ImgHeight); }
@@ -831,6 +854,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_Off(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(ImgWidth, ImgHeight); }
@@ -840,6 +864,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_OSC(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
@@ -849,6 +874,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_PPM(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
@@ -858,6 +884,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_PHA(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
@@ -867,6 +894,7 @@ namespace ScopeGLTools
             {
                 this.sBase = new Scope_Trial(ref GL_Display, ref HT_Data_Pub);
                 this.sBase._HT_ID = this.Thread_id;
+                this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
                 if (this.ImgWidth != 0 && this.ImgHeight != 0)
                 { this.sBase.Init(ImgWidth, ImgHeight); }

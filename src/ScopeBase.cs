@@ -1085,6 +1085,23 @@ namespace ScopeGLTools
         /// </summary>
         public virtual bool AutoLOD(string sFPS)
         {
+            uint scale = m_ScaleFactor;
+            bool result = TuneLOD(sFPS);
+            // The point buffers are sized for the scale factor, so they follow it; a factor of 0
+            // is left for IsOKtoRun to reject. The host's pending picture is kept.
+            if (m_ScaleFactor != scale && m_ScaleFactor != 0)
+            {
+                byte[] picture = HT_Byte;
+                MemoryStream stream = HT_Memstr;
+                VBO_setup();
+                HT_Byte = picture;
+                HT_Memstr = stream;
+            }
+            return result;
+        }
+
+        private bool TuneLOD(string sFPS)
+        {
             int FPS = Convert.ToInt32(sFPS);
             // filter out bouncing changes
             this.count++;
@@ -1139,6 +1156,8 @@ namespace ScopeGLTools
                         m_ScaleFactor = m_ScaleFactor << 1;
                         break;
                 }
+                // The lock is cleared so the coarser scale is not undone on the next pass.
+                LockScale = 0;
                 return true;
             }
             // A rate of exactly 30 also lands here after having been locked above, so it both

@@ -176,7 +176,7 @@ namespace ScopeGLTools
             // Full-scale range for the bit depth, e.g. 16 bits gives 65536; a signed sample of
             // 32767 then maps to about +0.5 * Win_Height, keeping traces inside the grid's ±0.5
             // band.
-            uint bit_Comp = (uint)Math.Pow(2.0, (double)bitsPerSample);
+            float bit_Comp = (float)Math.Pow(2.0, (double)bitsPerSample);
             for (uint Cycles_Count = 0; Cycles_Count < vBuffer2[0].Size; Cycles_Count++)
             {
                 // x runs from 0 up to just under Win_Width; with 1024 points, sample 512 lands at
@@ -268,10 +268,8 @@ namespace ScopeGLTools
                 {
                     for (int i = 0; i < Channels; i++)
                     {
-                        // Lines mode pairs consecutive vertices, so an odd point count drops the
-                        // last point and the trace shows as separate segments, not a continuous
-                        // line.
-                        GL.Begin(BeginMode.Lines);
+                        // One connected trace per channel.
+                        GL.Begin(BeginMode.LineStrip);
                         for (int c = 0; c < vBuffer2[0].Size; c++)
                         {
                             GL.Color3(vBuffer2[i].ColData[c].r,
@@ -357,7 +355,7 @@ namespace ScopeGLTools
                 {
                     for (int i = 0; i < Channels; i++)
                     {
-                        GL.Begin(BeginMode.Lines);
+                        GL.Begin(BeginMode.LineStrip);
 
                         // Stride by Channels so channel i takes points i, i + Channels, and so on
                         // from the interleaved buffer.

@@ -226,10 +226,10 @@ namespace ScopeGLTools
                     audRight = audLeft;
                 }
 
-                // Right is x and left is y; dividing by Win_Height scales the raw sample values,
-                // so the plot size depends on window height as well as level.
-                buf_x = (float)audRight / (float)Win_Height;
-                buf_y = (float)audLeft / (float)Win_Height;
+                // Right is x and left is y, scaled so that full scale spans the window whatever
+                // the bit depth.
+                buf_x = (float)audRight * WinMaxMag;
+                buf_y = (float)audLeft * WinMaxMag;
 
                 // Computed in double so squaring 32-bit samples cannot overflow, e.g. 2147483647
                 // squared goes far past the int range.
@@ -367,8 +367,9 @@ namespace ScopeGLTools
                 GL.MatrixMode(MatrixMode.Modelview);
                 GL.LoadMatrix(ref lookat);
 
-                // This path has no 45-degree rotation, so the grid and the points show unrotated,
-                // unlike the other render path.
+                // Turned 45 degrees as in the other render path, so mono runs vertically.
+                GL.PushMatrix();
+                GL.Rotate(45, 0.0, 0.0, 1.0);
                 GL.CallList(GridList);
 
                 GL.Enable(EnableCap.Blend);
@@ -408,6 +409,7 @@ namespace ScopeGLTools
 
                 }
 
+                GL.PopMatrix();
                 RenderText();
 
                 GlControl.SwapBuffers();

@@ -148,6 +148,7 @@ namespace ScopeGLTools
 
             // Integer division, so a buffersize smaller than miniBuf gives an empty bin, and
             // HT_DataPrep then sees no samples.
+            HT_Aud_Buffer = new Int32[buffersize, Channels];
             bin0 = new int[buffersize / miniBuf];
             // Stereo arrays are only allocated for two or more channels. HT_DataPrep draws only
             // for 1 or 2 channels.
@@ -355,9 +356,8 @@ namespace ScopeGLTools
                         bin0_Max = (int)bin0[i];
                 }
 
-                // With a zero peak, Log10(0) is negative infinity, so the dB value and bar height
-                // become negative infinity. That lands in the lowest colour band.
-                if (bin0_Max > -32000)
+                // A peak of 0 or less has no level in dB and takes the floor.
+                if (bin0_Max > 0)
                     bin0_MaxdB = 20 * (float)Math.Log10(bin0_Max / REFER_DB);
                 else bin0_MaxdB = -48;
 
@@ -367,15 +367,9 @@ namespace ScopeGLTools
             }
             else if (Channels == 2)
             {
+                // Peak hold on both channels, as in mono.
                 bin0_Max -= DECAY_RAW;
                 bin1_Max -= DECAY_RAW;
-
-                // Stereo starts each buffer's peak fresh. Casting -48.16 to int gives -48, so the
-                // search starts from 48 and nothing is held from the last buffer.
-                bin0_Max = 0;
-                bin1_Max = 0;
-                bin0_Max -= (int)DECAY_DB;
-                bin1_Max -= (int)DECAY_DB;
 
                 for (uint i = 0; i < bin0.Length; i++)
                 {
@@ -393,11 +387,11 @@ namespace ScopeGLTools
                         bin1_Max = (int)bin1[i];
                 }
 
-                if (bin0_Max > -32000)
+                if (bin0_Max > 0)
                     bin0_MaxdB = 20 * (float)Math.Log10(bin0_Max / REFER_DB);
                 else bin0_MaxdB = -48;
 
-                if (bin1_Max > -32000)
+                if (bin1_Max > 0)
                     bin1_MaxdB = 20 * (float)Math.Log10(bin1_Max / REFER_DB);
                 else bin1_MaxdB = -48;
 
@@ -1406,29 +1400,8 @@ namespace ScopeGLTools
         public override bool HT_Render(ref VBO[] RenderData)
         {
             this.vBuffer2 = RenderData;
-            this.GlControl.MakeCurrent();
-            this._HTisRendReady = true;
-            GL.Disable(EnableCap.Texture2D);
-            this._HTRequestNewData = true;
-            if (_HTisRendReady == true)
-            {
-
-                GL.PointSize(2.0f);
-                GL.ClearColor(Color.Black);
-                GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
-
-                // Camera distance 2.9 here against 2.7 in the other overload, so the view scale
-                // differs between the two.
-                OpenTK.Matrix4 cameraMatrix = Matrix4.LookAt(m_windowWidth / 2f, m_windowHeight / 2f, m_Zdelta * 2.9f, m_windowWidth / 2f, m_windowHeight / 2f, 0f, 0f, 1f, 0f);
-                GL.MatrixMode(MatrixMode.Modelview);
-                GL.LoadMatrix(ref cameraMatrix);
-
-                GlControl.SwapBuffers();
-                _HTisRendReady = false;
-                return true;
-            }
-            _HTisRendReady = false;
-            return true;
+            // Drawn as HT_Render() draws its own bars.
+            return HT_Render();
         }
 
         /// <summary>

@@ -667,9 +667,9 @@ namespace ScopeGLTools
                                     YUVRatioH = (((float)ii) / (m_ImgX) * m_windowWidth);
 
 
-                                    m_Red = (Byte)HT_Memstr.ReadByte();
-                                    m_Grn = (Byte)HT_Memstr.ReadByte();
                                     m_Blu = (Byte)HT_Memstr.ReadByte();
+                                    m_Grn = (Byte)HT_Memstr.ReadByte();
+                                    m_Red = (Byte)HT_Memstr.ReadByte();
                                     HT_Memstr.ReadByte();
                                     m_Blu = (Byte)(m_Blu * sat_mode);
                                     m_Grn = (Byte)(m_Grn * sat_mode);
@@ -885,7 +885,7 @@ namespace ScopeGLTools
         }
 
         /// <summary>
-        /// This draws directly from HT_Byte with one Begin/End per pixel. Only four layouts are
+        /// This draws directly from aData with one Begin/End per pixel. Only four layouts are
         /// handled, and any other config value draws just the graticule.
         /// </summary>
         public override bool Render(ref Byte[] aData)
@@ -918,9 +918,9 @@ namespace ScopeGLTools
                                 float Y = (((ii / m_ImgX) * m_windowWidth));
 
 
-                                m_Red = HT_Byte[len + 0];
-                                m_Grn = HT_Byte[len + 1];
-                                m_Blu = HT_Byte[len + 2];
+                                m_Red = aData[len + 0];
+                                m_Grn = aData[len + 1];
+                                m_Blu = aData[len + 2];
                                 m_Blu = (Byte)(m_Blu * sat_mode);
                                 m_Grn = (Byte)(m_Grn * sat_mode);
                                 m_Red = (Byte)(m_Red * sat_mode);
@@ -960,9 +960,9 @@ namespace ScopeGLTools
                                 long len = (ii + (ij * m_ImgX)) * 4;
                                 float Y = (((ii / m_ImgX) * m_windowWidth));
 
-                                m_Red = HT_Byte[len + 0];
-                                m_Grn = HT_Byte[len + 1];
-                                m_Blu = HT_Byte[len + 2];
+                                m_Red = aData[len + 0];
+                                m_Grn = aData[len + 1];
+                                m_Blu = aData[len + 2];
                                 m_Blu = (Byte)(m_Blu * sat_mode);
                                 m_Grn = (Byte)(m_Grn * sat_mode);
                                 m_Red = (Byte)(m_Red * sat_mode);
@@ -1002,9 +1002,9 @@ namespace ScopeGLTools
 
                                 // These layouts keep B first in memory, so red comes from offset
                                 // 2.
-                                m_Red = HT_Byte[len + 2];
-                                m_Grn = HT_Byte[len + 1];
-                                m_Blu = HT_Byte[len + 0];
+                                m_Red = aData[len + 2];
+                                m_Grn = aData[len + 1];
+                                m_Blu = aData[len + 0];
                                 m_Blu = (Byte)(m_Blu * sat_mode);
                                 m_Grn = (Byte)(m_Grn * sat_mode);
                                 m_Red = (Byte)(m_Red * sat_mode);
@@ -1042,9 +1042,9 @@ namespace ScopeGLTools
                                 float Y = (((ii / m_ImgX) * m_windowWidth));
 
 
-                                m_Red = HT_Byte[len + 2];
-                                m_Grn = HT_Byte[len + 1];
-                                m_Blu = HT_Byte[len + 0];
+                                m_Red = aData[len + 2];
+                                m_Grn = aData[len + 1];
+                                m_Blu = aData[len + 0];
                                 m_Blu = (Byte)(m_Blu * sat_mode);
                                 m_Grn = (Byte)(m_Grn * sat_mode);
                                 m_Red = (Byte)(m_Red * sat_mode);

@@ -35,9 +35,7 @@ namespace TargaReader
             if (!(Left.height == Right.height)) { return false; }
             if (!(Left.bpp == Right.bpp)) { return false; }
             if (!(Left.imageDesc == Right.imageDesc)) { return false; }
-            // This compares array references, not contents, so two separately read headers with
-            // equal map specs still compare unequal.
-            if (!(Left.colorMapSpec == Right.colorMapSpec)) { return false; }
+            if (!System.Linq.Enumerable.SequenceEqual(Left.colorMapSpec, Right.colorMapSpec)) { return false; }
             return true;
         }
 
@@ -53,9 +51,8 @@ namespace TargaReader
             if (Left.height != Right.height) { return true; }
             if (Left.bpp != Right.bpp) { return true; }
             if (Left.imageDesc != Right.imageDesc) { return true; }
-            // This is a reference comparison like the one in ==, so != stays the exact negation of
-            // ==.
-            if (Left.colorMapSpec != Right.colorMapSpec) { return true; }
+            // Contents are compared as in ==, so != stays the exact negation of ==.
+            if (!System.Linq.Enumerable.SequenceEqual(Left.colorMapSpec, Right.colorMapSpec)) { return true; }
             return false;
         }
 
