@@ -78,39 +78,38 @@ namespace ScopeExample
         static void Show(int index)
         {
             shown = index;
+            bool first = display == null;
             bool older = modes[index].StartsWith("VTRO");
-            if (display == null)
+            if (first)
             {
                 display = new ModularScopeDisplay(ref control, Mode(modes[index]));
             }
             else
             {
                 display.ChangeScopeAdv(ref control, Mode(modes[index]));
-                if (!older)
-                {
-                    Configure(modes[index]);
-                    return;
-                }
             }
             if (older)
             {
                 display.scope = new Scope_VTRO(ref control);
             }
-            control.MakeCurrent();
-            display.SetupProjection(control.ClientSize.Width, control.ClientSize.Height);
-            bool audioScope = display.scope.Scope_Type == ScopeBase.ScopeType.Audio;
-            if (wav != null && audioScope)
+            if (first || older)
             {
-                display.Init(sampleRate, channels, bits, 1024);
-            }
-            else if (wav == null && !audioScope)
-            {
-                byte[] header = new byte[26];
-                using (FileStream bmp = File.OpenRead(file))
+                control.MakeCurrent();
+                display.SetupProjection(control.ClientSize.Width, control.ClientSize.Height);
+                bool audioScope = display.scope.Scope_Type == ScopeBase.ScopeType.Audio;
+                if (wav != null && audioScope)
                 {
-                    bmp.Read(header, 0, header.Length);
+                    display.Init(sampleRate, channels, bits, 1024);
                 }
-                display.Init((uint)BitConverter.ToInt32(header, 18), (uint)Math.Abs(BitConverter.ToInt32(header, 22)));
+                else if (wav == null && !audioScope)
+                {
+                    byte[] header = new byte[26];
+                    using (FileStream bmp = File.OpenRead(file))
+                    {
+                        bmp.Read(header, 0, header.Length);
+                    }
+                    display.Init((uint)BitConverter.ToInt32(header, 18), (uint)Math.Abs(BitConverter.ToInt32(header, 22)));
+                }
             }
             Configure(modes[index]);
         }
