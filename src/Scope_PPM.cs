@@ -146,9 +146,10 @@ namespace ScopeGLTools
             this.Channels = Channels;
             this.bitsPerSample = bitsPerSample;
 
+            // The host fills this buffer, frames by channels, as for the other audio scopes.
+            HT_Aud_Buffer = new Int32[buffersize, Channels];
             // Integer division, so a buffersize smaller than miniBuf gives an empty bin, and
             // HT_DataPrep then sees no samples.
-            HT_Aud_Buffer = new Int32[buffersize, Channels];
             bin0 = new int[buffersize / miniBuf];
             // Stereo arrays are only allocated for two or more channels. HT_DataPrep draws only
             // for 1 or 2 channels.

@@ -55,7 +55,7 @@ namespace ScopeGLTools.Tests
             for (int call = 0; call < 45; call++) { scope.AutoLOD("45"); }
             Assert.False(scope.IsOKtoRun());
             scope.SelectConfig(0);
-            Assert.True(scope.IsOKtoRun() == false);
+            Assert.False(scope.IsOKtoRun());
         }
 
         [Fact]
