@@ -1,5 +1,5 @@
 // Stand-in for QuickFont (not served here): prints text drawn by System.Drawing as a texture in
-// the current GL colour, in a pixel projection with the origin at the top left.
+// white, whatever the current GL colour, in a pixel projection with the origin at the top left.
 using System.Drawing;
 using System.Drawing.Imaging;
 using OpenTK.Graphics.OpenGL;
@@ -48,7 +48,7 @@ namespace QuickFont
             {
                 size = Size.Ceiling(g.MeasureString(text, font));
             }
-            using (Bitmap glyphs = new Bitmap(System.Math.Max(1, size.Width), System.Math.Max(1, size.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            using (Bitmap glyphs = new Bitmap(System.Math.Max(1, size.Width + size.Height / 2), System.Math.Max(1, size.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb))
             {
                 using (Graphics g = Graphics.FromImage(glyphs))
                 {
@@ -56,7 +56,8 @@ namespace QuickFont
                     g.DrawString(text, font, Brushes.White, 0, 0);
                 }
                 BitmapData data = glyphs.LockBits(new Rectangle(Point.Empty, glyphs.Size), ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                GL.PushAttrib(AttribMask.EnableBit | AttribMask.ColorBufferBit | AttribMask.TextureBit);
+                GL.PushAttrib(AttribMask.EnableBit | AttribMask.ColorBufferBit | AttribMask.TextureBit | AttribMask.CurrentBit);
+                GL.Color3(1f, 1f, 1f);
                 int texture = GL.GenTexture();
                 GL.BindTexture(TextureTarget.Texture2D, texture);
                 GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, data.Width, data.Height, 0,
