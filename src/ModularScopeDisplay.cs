@@ -619,20 +619,21 @@ namespace ScopeGLTools
             if (winHeight == 0)
                 winHeight = GL_Display.Size.Height;
             // Zero in any stored setting means "not set yet". Such a setting is filled from the
-            // scope being replaced. This has to run before sBase is reassigned below, because
-            // scope still returns the outgoing scope here. For example, with ImgWidth 0 and an
-            // outgoing scope whose Img_Width is 1920, the new scope is initialised with 1920.
-            if (this.ImgWidth == 0)
+            // scope being replaced, where there is one. This has to run before sBase is
+            // reassigned below, because scope still returns the outgoing scope here. For example,
+            // with ImgWidth 0 and an outgoing scope whose Img_Width is 1920, the new scope is
+            // initialised with 1920.
+            if (this.ImgWidth == 0 && scope != null)
                 this.ImgWidth = scope.Img_Width;
-            if (this.ImgHeight == 0)
+            if (this.ImgHeight == 0 && scope != null)
                 this.ImgHeight = scope.Img_Hieght;
-            if (audSampleRate == 0)
+            if (audSampleRate == 0 && scope != null)
                 audSampleRate = scope.Aud_Sample;
-            if (audBuffer == 0)
+            if (audBuffer == 0 && scope != null)
                 audBuffer = scope.Aud_BufferLength;
-            if (AudChannels == 0)
+            if (AudChannels == 0 && scope != null)
                 AudChannels = scope.Aud_Channels;
-            if (AudBitDepth == 0)
+            if (AudBitDepth == 0 && scope != null)
                 AudBitDepth = scope.Aud_BitDepth;
             #endregion
 
@@ -779,17 +780,17 @@ namespace ScopeGLTools
                 winWidth = GL_Display.Size.Width;
             if (winHeight == 0)
                 winHeight = GL_Display.Size.Height;
-            if (this.ImgWidth == 0)
+            if (this.ImgWidth == 0 && scope != null)
                 this.ImgWidth = scope.Img_Width;
-            if (this.ImgHeight == 0)
+            if (this.ImgHeight == 0 && scope != null)
                 this.ImgHeight = scope.Img_Hieght;
-            if (audSampleRate == 0)
+            if (audSampleRate == 0 && scope != null)
                 audSampleRate = scope.Aud_Sample;
-            if (audBuffer == 0)
+            if (audBuffer == 0 && scope != null)
                 audBuffer = scope.Aud_BufferLength;
-            if (AudChannels == 0)
+            if (AudChannels == 0 && scope != null)
                 AudChannels = scope.Aud_Channels;
-            if (AudBitDepth == 0)
+            if (AudBitDepth == 0 && scope != null)
                 AudBitDepth = scope.Aud_BitDepth;
             #endregion
 

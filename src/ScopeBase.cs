@@ -340,12 +340,12 @@ namespace ScopeGLTools
         }
 
         /// <summary>
-        /// Finalizer unsubscribes only when the flag is false, which is the state in which nothing
-        /// was subscribed. It also dereferences DataPrep_Pub, which may be null.
+        /// Finalizer unsubscribes only when the flag is true, which is the state in which
+        /// _HT_External_Event subscribed to DataPrep_Pub.
         /// </summary>
         ~ScopeBase()
         {
-            if (!HT_External_event)
+            if (HT_External_event)
             {
                 this.DataPrep_Pub.PrepResult_Event -= (new System.EventHandler<PrepdataEventArgs>(this.DataPrep_Pub_PrepResult_Event));
             }
@@ -1295,8 +1295,7 @@ namespace ScopeGLTools
                 throw new ArgumentException(filename);
             int textureID = GL.GenTexture();
             GL.BindTexture(TextureTarget.Texture2D, textureID);
-            // The Bitmap is not disposed, so its file handle remains open until the finalizer
-            // runs. A missing or unreadable file throws here after the texture name is already
+            // A missing or unreadable file throws here after the texture name is already
             // generated.
             Bitmap file = new Bitmap(filename);
             System.Drawing.Imaging.BitmapData bmp_data = file.LockBits(new Rectangle(0, 0, file.Width, file.Height),
@@ -1307,6 +1306,7 @@ namespace ScopeGLTools
             GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, bmp_data.Width, bmp_data.Height, 0,
                 PixelFormat.Bgra, PixelType.UnsignedByte, bmp_data.Scan0);
             file.UnlockBits(bmp_data);
+            file.Dispose();
             // Linear min filter with no mipmaps; a mipmapped min filter would leave the texture
             // incomplete because only level 0 is uploaded.
             GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)All.Linear);

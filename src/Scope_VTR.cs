@@ -798,9 +798,9 @@ namespace ScopeGLTools
                 bool checkBPP32 = FileHeader.BitsPerPixel == 32;
                 bool checkValid = !FileHeader.IsBitmapValid(true);
 
-                // Returns without sending anything if the file is missing or the header is not
-                // valid.
-                if (!System.IO.File.Exists(HT_File) || (checkBPP32 && checkBPP24 == true) || checkValid == true)
+                // Returns without sending anything if the file is missing, is not 24 or 32 bits
+                // a pixel, or the header is not valid.
+                if (!System.IO.File.Exists(HT_File) || (!checkBPP32 && !checkBPP24) || checkValid == true)
                 {
                     return;
                 }
@@ -820,9 +820,9 @@ namespace ScopeGLTools
                     {
                         for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                         {
-                            // The row offset assumes m_ImgX * 3 bytes per row, starting right
-                            // after the 54-byte header.
-                            ByteProg = 54 + 3 * (y * m_ImgX);
+                            // Rows start right after the 54-byte header and are m_ImgX * 3
+                            // bytes padded to a multiple of 4.
+                            ByteProg = 54 + y * ((3 * m_ImgX + 3) & ~3u);
                             FileStream.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
@@ -1096,15 +1096,15 @@ namespace ScopeGLTools
             float Lum; // yy
             if (bHD)
             {
-                // Luma here is scaled by sat_mode so the targets follow the 75% setting.
+                // Luma and channels are scaled by sat_mode so the targets follow the 75% setting.
                 Lum = ((0.2126f) * (float)Red * sat_mode) + ((0.7152f) * (float)Green * sat_mode) + ((0.0722f) * (float)Blue * sat_mode); // high def
             }
             else
             {
                 Lum = ((0.299f) * (float)Red * sat_mode) + ((0.587f) * (float)Green * sat_mode) + ((0.114f) * (float)Blue * sat_mode); // standard def
             }
-            m_U = VTR_U * (Blue - Lum);
-            m_V = VTR_V * (Red - Lum);
+            m_U = VTR_U * (Blue * sat_mode - Lum);
+            m_V = VTR_V * (Red * sat_mode - Lum);
 
             // Distance of the target colour from the centre, scaled like the data points so the
             // boxes sit where pure colours plot.
@@ -1204,6 +1204,7 @@ namespace ScopeGLTools
             QFontRenderOptions OP = new QFontRenderOptions();
             QFont test = new QFont(DrawFont);
             test.Print("test");
+            DrawFont.Dispose();
 
 
             GlControl.SwapBuffers();

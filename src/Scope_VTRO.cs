@@ -758,10 +758,9 @@ namespace ScopeGLTools
                 c24b = (hed.BitsPerPixel == 24);
                 c32b = (hed.BitsPerPixel == 32);
                 InvalidBitmap = !hed.IsBitmapValid(true);
-                // The method returns without reading when the file is missing or the header is not
-                // a valid bitmap. Only 24- and 32-bit data is handled further down; other depths
-                // fall through both branches and publish the unchanged buffer.
-                if (Exsists != true || (c32b == true && c24b == true) || InvalidBitmap) { return; }
+                // The method returns without reading when the file is missing, the header is not
+                // a valid bitmap, or its depth is not the 24 or 32 bits handled further down.
+                if (Exsists != true || (c32b != true && c24b != true) || InvalidBitmap) { return; }
 
 
                 FileStream fs = new FileStream(HT_File, FileMode.Open);
@@ -783,9 +782,9 @@ namespace ScopeGLTools
                     {  //BMP 3 BYTE Version
                         for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                         {
-                            // 24-bit rows are taken as exactly 3 * m_ImgX bytes with no padding.
-                            // For example, with 640 columns, row 2 starts at 54 + 3840 = 3894.
-                            len = 0x36 + (uint)((ij * m_ImgX) * 3);
+                            // 24-bit rows are 3 * m_ImgX bytes padded to a multiple of 4.
+                            // For example, with 638 columns, row 2 starts at 54 + 3832 = 3886.
+                            len = 0x36 + (uint)(ij * ((m_ImgX * 3 + 3) & ~3u));
                             br.BaseStream.Position = len;
                             for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                             {
@@ -1305,13 +1304,13 @@ namespace ScopeGLTools
             }
             else
             {
-                // SD targets use 0.299/0.587/0.114. sat_mode scales the luma here in the same way
-                // it scales pixel channels, so targets follow the saturation setting in force when
-                // Init compiled the lists.
+                // SD targets use 0.299/0.587/0.114. sat_mode scales the luma and the channels here
+                // in the same way it scales pixel channels, so targets follow the saturation
+                // setting in force when Init compiled the lists.
                 Luma = 0.299f * (float)Red * sat_mode + 0.587f * (float)Green * sat_mode + 0.114f * (float)Blue * sat_mode;
             }
-            m_U = VTR_U * (Blue - Luma);
-            m_V = VTR_V * (Red - Luma);
+            m_U = VTR_U * (Blue * sat_mode - Luma);
+            m_V = VTR_V * (Red * sat_mode - Luma);
 
             // The target's radius is the length of the (U, V) vector, so it lands where a pixel of
             // the same colour would plot.
@@ -1399,12 +1398,13 @@ namespace ScopeGLTools
             GL.Vertex3(0, m_windowHeight, 0);
             GL.Vertex3(m_windowWidth, 0, 0);
             GL.End();
-            // A new font and QFont are created on every call.
+            // A new font and QFont are created on every call, and the font is released after it.
             Font fon = new Font("Times New Roman",12.0F);
 
             QFontRenderOptions quickFontRenderOptions = new QFontRenderOptions();
             QFont quickFont = new QFont(fon);
             quickFont.Print("test");
+            fon.Dispose();
 
             GlControl.SwapBuffers();
 

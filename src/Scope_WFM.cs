@@ -162,7 +162,8 @@ namespace ScopeGLTools
             byte[] row = new byte[m_ImgX * bytesPerPixel];
             for (int y = 0; y < m_ImgY; y += (int)m_ScaleFactor)
             {
-                source.Position = offset + (long)y * row.Length;
+                // Rows after a bitmap header are padded to a multiple of 4 bytes.
+                source.Position = offset + (long)y * (offset == 0 ? row.Length : (row.Length + 3) & ~3);
                 source.Read(row, 0, row.Length);
                 for (int x = 0; x < m_ImgX; x++)
                 {

@@ -122,7 +122,7 @@ namespace ScopeGLTools
             currentxPos = xPos;
             currentyPos = yPos;
 
-            // A negative number puts a '-' in the string, and Int16.Parse throws on it.
+            // A negative number puts a '-' in the string, which is kept as -1 and drawn as a minus.
             String numberStr = number.ToString();
             int len = numberStr.Length;
             int[] num = new int[numberStr.Length];
@@ -134,7 +134,7 @@ namespace ScopeGLTools
             {
                 for (i = 0; i < len; i++)
                 {
-                    num[i] = Int16.Parse(numberStr.Substring(i, 1));
+                    num[i] = numberStr[i] == '-' ? -1 : Int16.Parse(numberStr.Substring(i, 1));
                 }
             }
 
@@ -144,7 +144,7 @@ namespace ScopeGLTools
             {
                 for (i = 0; i < len; i++)
                 {
-                    num[i] = Int16.Parse(numberStr.Substring((len - 1 - i), 1));
+                    num[i] = numberStr[len - 1 - i] == '-' ? -1 : Int16.Parse(numberStr.Substring((len - 1 - i), 1));
                 }
             }
 
@@ -179,10 +179,20 @@ namespace ScopeGLTools
         private void RenderNumber(int number)
         {
 
-            // RenderIntValue only passes 0..9, so cases 10 to 15 are reached only if another path
-            // supplies those values.
+            // RenderIntValue only passes -1 (a minus) and 0..9, so cases 10 to 15 are reached only
+            // if another path supplies those values.
             switch (number)
             {
+                case -1:
+                    {
+                        GL.Begin(PrimitiveType.Lines);
+
+                        GL.Vertex3(NumPoint(vectorPos.CenLeft));
+                        GL.Vertex3(NumPoint(vectorPos.CenRight));
+
+                        GL.End();
+                    }
+                    break;
 
                 case 0:
                     {

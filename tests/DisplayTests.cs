@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using OpenTK;
 using Xunit;
 
@@ -59,6 +60,19 @@ namespace ScopeGLTools.Tests
             Assert.Equal(2, display.scope.Aud_Channels);
             Assert.Equal(16, display.scope.Aud_BitDepth);
             Assert.Equal(256, display.scope.HT_Aud_Buffer.GetLength(0));
+
+            // A derived display starts with no scope, and ChangeScopeAdv gives it one.
+            PreData_Publisher shared = new PreData_Publisher();
+            display = new DerivedDisplay();
+            display.ChangeScopeAdv(ref control, ScopeBase.ScopeMode.OFF);
+            Assert.Equal(ScopeBase.ScopeMode.OFF, display.scope.ScopeOperationName);
+            display = new DerivedDisplay();
+            display.ChangeScopeAdv(ref control, ref shared, ScopeBase.ScopeMode.OFF);
+            Assert.Same(shared, display.scope.DataPrep_Pub);
+        }
+
+        class DerivedDisplay : ModularScopeDisplay
+        {
         }
 
         [Fact]
@@ -101,6 +115,17 @@ namespace ScopeGLTools.Tests
             Assert.True(Frame.Lit(controls[0]) > 0);
             Assert.Equal(0, Frame.Lit(controls[1]));
             Assert.True(Frame.Lit(controls[2]) > 0);
+        }
+
+        [Fact]
+        public void AScopeWithoutAPublisherIsCollectedQuietly()
+        {
+            // Built on another thread, so that nothing here keeps it alive.
+            Thread build = new Thread(() => { GLControl none = null; PreData_Publisher nothing = null; new Scope_VTR(ref none, ref nothing); });
+            build.Start();
+            build.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         [Fact]

@@ -99,10 +99,15 @@ namespace ScopeGLTools.Tests
             foreach (var (just, lit) in new[] { (VectorText.renderAlignment.Right, 0), (VectorText.renderAlignment.Left, 320) })
             {
                 Frame.Clear(control, System.Drawing.Color.Black);
-                text.RenderIntValue(8808, 320, 240, just);
-                // Four glyphs 7.5 wide, 12.5 apart: the strokes lie on one side of the anchor.
+                text.RenderIntValue(-808, 320, 240, just);
+                // Four glyphs 7.5 wide, 9.375 apart: the strokes lie on one side of the anchor.
                 Assert.True(Frame.Lit(control, lit, 220, 320, 40) > 40);
                 Assert.True(Frame.Lit(control, 320 - lit + (lit == 0 ? 10 : -10), 220, 320, 40) == 0);
+                // The minus, three advances left of the anchor on the right, is one stroke across
+                // the middle.
+                int minus = lit == 0 ? 292 : 320;
+                Assert.True(Frame.Lit(control, minus - 3, 238, 7, 4) > 0);
+                Assert.Equal(0, Frame.Lit(control, minus - 3, 243, 7, 10));
             }
         }
 
@@ -134,6 +139,11 @@ namespace ScopeGLTools.Tests
             b.colorMapSpec[4] = 5;
             b.height = 33;
             Assert.True(a != b);
+            TargaHeader none = null;
+            Assert.False(a == none);
+            Assert.True(a != none);
+            Assert.True(none == null);
+            Assert.False(none != null);
         }
     }
 }

@@ -85,6 +85,17 @@ namespace ScopeGLTools.Tests
             float lum = 0.299f * 250 + 0.587f * 120;
             float u = 0.492f * (0 - lum) / 192.85487f * 240, v = 0.877f * (250 - lum) / 192.85487f * 240;
             Assert.True(Frame.LitAround(control, Frame.Screen(control, u, v, 0, 0), 1, 2) > 0);
+
+            // With the 75 % bit the red target's bar crosses where 75 % red plots.
+            foreach (ScopeBase scope in new ScopeBase[] { vtr, vtro })
+            {
+                scope.SelectConfig(Frame.RGB | ScopeBase.GL_LUM_VTR_75 | ScopeBase.GL_LAC_PER);
+                scope.Init(2, 2);
+                scope.HT_Byte = new byte[12];
+                scope.HT_DataPrep();
+                scope.HT_Render();
+                Assert.True(Frame.LitAround(control, Frame.Screen(control, 0.75f * RedU, 0.75f * RedV, 0, 0), 1, 2) > 0);
+            }
         }
 
         [Fact]
@@ -92,11 +103,11 @@ namespace ScopeGLTools.Tests
         {
             GLControl control = Frame.Control();
             Scope_WFM scope = new Scope_WFM(ref control);
-            Frame.Ready(scope, 4, 2, Frame.RGB & ~ScopeBase.GL_DRM_FLAG | ScopeBase.GL_DRM_BMP | ScopeBase.GL_LAC_IRE);
-            // Columns white, black, white, black in both rows.
-            scope.HT_File = Frame.Bitmap(4, 2, 3, Frame.Repeat(4, 255, 255, 255, 0, 0, 0));
+            Frame.Ready(scope, 2, 2, Frame.RGB & ~ScopeBase.GL_DRM_FLAG | ScopeBase.GL_DRM_BMP | ScopeBase.GL_LAC_IRE);
+            // Columns white, black in both rows, each row padded to 8 bytes.
+            scope.HT_File = Frame.Bitmap(2, 2, 3, Frame.Repeat(2, 255, 255, 255, 0, 0, 0, 0, 0));
             VBO points = Frame.Prepared(scope)[0];
-            Assert.Equal(new[] { 0f, 160f, 320f, 480f }, points.PosData.Take(4).Select(p => p.x));
+            Assert.Equal(new[] { 0f, 320f, 0f, 320f }, points.PosData.Take(4).Select(p => p.x));
             Assert.Equal(new[] { 480f, 0f, 480f, 0f }, points.PosData.Take(4).Select(p => (float)Math.Round(p.y, 3)));
             Assert.Equal(string.Empty, scope.HT_File);
         }
@@ -177,13 +188,17 @@ namespace ScopeGLTools.Tests
             GLControl control = Frame.Control();
             Scope_VTR scope = new Scope_VTR(ref control);
             uint config = Frame.RGB & ~ScopeBase.GL_DRM_FLAG | ScopeBase.GL_DRM_BMP;
-            foreach (int bytes in new[] { 3, 4 })
+            // 24-bit rows of two pixels are padded to 8 bytes.
+            foreach (ScopeBase reader in new ScopeBase[] { scope, new Scope_VTRO(ref control) })
             {
-                Frame.Ready(scope, 4, 2, config);
-                scope.HT_File = Frame.Bitmap(4, 2, bytes, Frame.Repeat(8, bytes == 3 ? new byte[] { 0, 0, 255 } : new byte[] { 0, 0, 255, 0 }));
-                VBO.Position point = Frame.Prepared(scope)[0].PosData[7];
-                Assert.Equal(RedU, point.x, 2);
-                Assert.Equal(RedV, point.y, 2);
+                foreach (int bytes in new[] { 3, 4 })
+                {
+                    Frame.Ready(reader, 2, 2, config);
+                    reader.HT_File = Frame.Bitmap(2, 2, bytes, Frame.Repeat(bytes == 3 ? 2 : 4, bytes == 3 ? new byte[] { 0, 0, 255, 0, 0, 255, 0, 0 } : new byte[] { 0, 0, 255, 0 }));
+                    VBO.Position point = Frame.Prepared(reader)[0].PosData[3];
+                    Assert.Equal(RedU, point.x, 2);
+                    Assert.Equal(RedV, point.y, 2);
+                }
             }
             string text = Path.GetTempFileName();
             File.WriteAllText(text, new string('x', 100));

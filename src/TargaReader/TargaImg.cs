@@ -21,11 +21,11 @@ namespace TargaReader
         public Byte imageDesc;
 
         /// <summary>
-        /// Either operand being null causes a NullReferenceException, because fields are read
-        /// without any null check.
+        /// Two null operands are equal, and a null operand never equals a header.
         /// </summary>
         public static bool operator ==(TargaHeader Left, TargaHeader Right)
         {
+            if (Left is null || Right is null) { return Left is null && Right is null; }
             if (!(Left.idLength == Right.idLength)) { return false; }
             if (!(Left.colorMapType == Right.colorMapType)) { return false; }
             if (!(Left.imageTypeCode == Right.imageTypeCode)) { return false; }
@@ -42,6 +42,7 @@ namespace TargaReader
 
         public static bool operator !=(TargaHeader Left, TargaHeader Right)
         {
+            if (Left is null || Right is null) { return !(Left is null && Right is null); }
             if (Left.idLength != Right.idLength) { return true; }
             if (Left.colorMapType != Right.colorMapType) { return true; }
             if (Left.imageTypeCode != Right.imageTypeCode) { return true; }
