@@ -623,18 +623,21 @@ namespace ScopeGLTools
             // reassigned below, because scope still returns the outgoing scope here. For example,
             // with ImgWidth 0 and an outgoing scope whose Img_Width is 1920, the new scope is
             // initialised with 1920.
-            if (this.ImgWidth == 0 && scope != null)
-                this.ImgWidth = scope.Img_Width;
-            if (this.ImgHeight == 0 && scope != null)
-                this.ImgHeight = scope.Img_Hieght;
-            if (audSampleRate == 0 && scope != null)
-                audSampleRate = scope.Aud_Sample;
-            if (audBuffer == 0 && scope != null)
-                audBuffer = scope.Aud_BufferLength;
-            if (AudChannels == 0 && scope != null)
-                AudChannels = scope.Aud_Channels;
-            if (AudBitDepth == 0 && scope != null)
-                AudBitDepth = scope.Aud_BitDepth;
+            if (scope != null)
+            {
+                if (this.ImgWidth == 0)
+                    this.ImgWidth = scope.Img_Width;
+                if (this.ImgHeight == 0)
+                    this.ImgHeight = scope.Img_Hieght;
+                if (audSampleRate == 0)
+                    audSampleRate = scope.Aud_Sample;
+                if (audBuffer == 0)
+                    audBuffer = scope.Aud_BufferLength;
+                if (AudChannels == 0)
+                    AudChannels = scope.Aud_Channels;
+                if (AudBitDepth == 0)
+                    AudBitDepth = scope.Aud_BitDepth;
+            }
             #endregion
 
             // The new scope draws into GL_Display, and each branch gives it the projection before
@@ -780,18 +783,21 @@ namespace ScopeGLTools
                 winWidth = GL_Display.Size.Width;
             if (winHeight == 0)
                 winHeight = GL_Display.Size.Height;
-            if (this.ImgWidth == 0 && scope != null)
-                this.ImgWidth = scope.Img_Width;
-            if (this.ImgHeight == 0 && scope != null)
-                this.ImgHeight = scope.Img_Hieght;
-            if (audSampleRate == 0 && scope != null)
-                audSampleRate = scope.Aud_Sample;
-            if (audBuffer == 0 && scope != null)
-                audBuffer = scope.Aud_BufferLength;
-            if (AudChannels == 0 && scope != null)
-                AudChannels = scope.Aud_Channels;
-            if (AudBitDepth == 0 && scope != null)
-                AudBitDepth = scope.Aud_BitDepth;
+            if (scope != null)
+            {
+                if (this.ImgWidth == 0)
+                    this.ImgWidth = scope.Img_Width;
+                if (this.ImgHeight == 0)
+                    this.ImgHeight = scope.Img_Hieght;
+                if (audSampleRate == 0)
+                    audSampleRate = scope.Aud_Sample;
+                if (audBuffer == 0)
+                    audBuffer = scope.Aud_BufferLength;
+                if (AudChannels == 0)
+                    AudChannels = scope.Aud_Channels;
+                if (AudBitDepth == 0)
+                    AudBitDepth = scope.Aud_BitDepth;
+            }
             #endregion
 
             GL_Display.MakeCurrent();
