@@ -468,13 +468,13 @@ namespace ScopeGLTools
         {
             if (bCam_Move)
             {
-                if (z > 2.5)
+                if (z > VTR_MINI_TAR)
                 {
-                    z = 2.5f;
+                    z = VTR_MINI_TAR;
                 }
-                else if (z < -2.5)
+                else if (z < -VTR_MINI_TAR)
                 {
-                    z = -2.5f;
+                    z = -VTR_MINI_TAR;
                 }
                 Cam_Z = z;
             }
@@ -812,7 +812,6 @@ namespace ScopeGLTools
             double x = 0;
             double y = 0;
             double angle = 0;
-            const double PI = 3.14159;
             // The loop runs slices + 1 times, so the last point repeats the first angle and closes
             // the ring. slices = 0 divides by zero and gives an infinite step.
             double doubleSlice = (2.0 * PI) / slices;

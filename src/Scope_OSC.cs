@@ -32,7 +32,7 @@ namespace ScopeGLTools
             DataPrep_Pub = new PreData_Publisher();
             DataPrep_Pub.PrepResult_Event += new System.EventHandler<PrepdataEventArgs>(DataPrep_Pub_PrepResult_Event);
 
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
 
             GridListPer = 0;
             GridListIRE = 0;
@@ -59,7 +59,7 @@ namespace ScopeGLTools
 
             DataPrep_Pub = HT_Data_Pub;
 
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
 
             GridListPer = 0;
             GridListIRE = 0;
@@ -264,7 +264,7 @@ namespace ScopeGLTools
                 GL.Enable(EnableCap.Blend);
                 // Bit 2048 of m_Config picks line segments over points; the constructors set 8801,
                 // which has that bit clear, so points are the default.
-                if ((m_Config & 2048) == 2048)
+                if ((m_Config & GL_LAC_OSC_LIN) == GL_LAC_OSC_LIN)
                 {
                     for (int i = 0; i < Channels; i++)
                     {
@@ -351,7 +351,7 @@ namespace ScopeGLTools
                 GL.CallList(GridList);
 
                 GL.Enable(EnableCap.Blend);
-                if ((m_Config & 2048) == 2048)
+                if ((m_Config & GL_LAC_OSC_LIN) == GL_LAC_OSC_LIN)
                 {
                     for (int i = 0; i < Channels; i++)
                     {

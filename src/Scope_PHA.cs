@@ -33,7 +33,7 @@ namespace ScopeGLTools
             DataPrep_Pub = new PreData_Publisher();
             DataPrep_Pub.PrepResult_Event += new System.EventHandler<PrepdataEventArgs>(DataPrep_Pub_PrepResult_Event);
 
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
 
             GridListPer = 0;
             GridListIRE = 0;
@@ -60,7 +60,7 @@ namespace ScopeGLTools
 
             DataPrep_Pub = HT_Data_Pub;
 
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
 
             GridListPer = 0;
             GridListIRE = 0;
@@ -291,7 +291,7 @@ namespace ScopeGLTools
                 GL.CallList(GridList);
 
                 GL.Enable(EnableCap.Blend);
-                if ((m_Config & 2048) == 2048)
+                if ((m_Config & GL_LAC_PHA_LIN) == GL_LAC_PHA_LIN)
                 {
                     // LineLoop joins the last sample back to the first, closing the figure.
                     GL.Begin(BeginMode.LineLoop);
@@ -373,7 +373,7 @@ namespace ScopeGLTools
                 GL.CallList(GridList);
 
                 GL.Enable(EnableCap.Blend);
-                if ((m_Config & 2048) == 2048)
+                if ((m_Config & GL_LAC_PHA_LIN) == GL_LAC_PHA_LIN)
                 {
                     GL.Begin(BeginMode.LineLoop);
                     for (int i = 0; i < vBuffer2[0].Size; i++)

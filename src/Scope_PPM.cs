@@ -79,7 +79,7 @@ namespace ScopeGLTools
             this.GlControl = GL_Display;
             this.DataPrep_Pub = new PreData_Publisher();
             DataPrep_Pub.PrepResult_Event += this.DataPrep_Pub_PrepResult_Event;
-            base.m_Config = 0x2261;
+            base.m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             base.GridListPer = 0;
             base.GridListIRE = 0;
             base.GridListRGB = 0;
@@ -107,7 +107,7 @@ namespace ScopeGLTools
         {
             this.GlControl = GL_Display;
             this.DataPrep_Pub = HT_Data_Pub;
-            base.m_Config = 0x2261;
+            base.m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             base.GridListPer = 0;
             base.GridListIRE = 0;
             base.GridListRGB = 0;
@@ -1417,11 +1417,10 @@ namespace ScopeGLTools
                 float divider = 9.0f;
                 this.m_Config = GL_LAC_PER;
                 {
-                    uint bottomRight = base.m_Config & 768u;
-                    uint num = bottomRight;
-                    if (num != 256)
+                    uint num = base.m_Config & GL_LAC_BASE_FLAGS;
+                    if (num != GL_LAC_PER)
                     {
-                        if (num == 512)
+                        if (num == GL_LAC_IRE)
                         {
                             QFont.Begin();
                             // Each Translate adds to the last one, so labels step down from the
@@ -1443,7 +1442,7 @@ namespace ScopeGLTools
                             // bars would draw textured.
                             GL.Disable(EnableCap.Texture2D);
                         }
-                        else if (num == 768)
+                        else if (num == GL_LAC_RGB)
                         {
 
                             QFont.Begin();

@@ -36,7 +36,7 @@ namespace ScopeGLTools
 
             // Default configuration value. The bit masks used later (3, 8, 256/512/768, 1024, 2048
             // and GL_DRM_FLAG) all read their settings from this value.
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             GridListPer = 0;
             GridListIRE = 0;
             GridListRGB = 0;
@@ -63,7 +63,7 @@ namespace ScopeGLTools
             GlControl = GL_Display;
             DataPrep_Pub = HT_Data_Pub;
 
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             GridListPer = 0;
             GridListIRE = 0;
             GridListRGB = 0;
@@ -321,7 +321,7 @@ namespace ScopeGLTools
             m_Config = selection;
 
             sat_mode = 1f;
-            if ((m_Config & 8u) == 8u)
+            if ((m_Config & GL_LUM_VTR_75) == GL_LUM_VTR_75)
             {
                 sat_mode = 0.75f;
             }
@@ -338,7 +338,7 @@ namespace ScopeGLTools
             // * m_ImgX points. Example: 1920x1080 with scale 2 gives 540 * 1920 = 1,036,800
             // points.
             int ScratchInt = 0;
-            long ByteProg = 54;
+            long ByteProg = BMP_OFFSET;
             uint flag_buff;
             float Xdeflection, Ydeflection;
 
@@ -352,7 +352,7 @@ namespace ScopeGLTools
                 {
                     // Three bytes per pixel with no row padding. Example: m_ImgX 4, x 2, y 1 gives
                     // offset 3 * (2 + 4) = 18.
-                    case 12288: // RGB Data
+                    case GL_DRM_RGB_PNT: // RGB Data
                         {
                             // Rows advance by m_ScaleFactor, so a factor of 2 samples every other
                             // row. Every column in a sampled row is still used.
@@ -386,8 +386,7 @@ namespace ScopeGLTools
 
                                     // Bit 2048 draws every point in one fixed green instead of the
                                     // pixel's own colour.
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -401,7 +400,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 16384: // BGR Data
+                    case GL_DRM_BGR_PNT: // BGR Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -425,8 +424,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -442,7 +440,7 @@ namespace ScopeGLTools
                         break;
                     // Four bytes per pixel. Bytes 0 to 2 are read as R, G and B, and byte 3 is
                     // skipped by the stride.
-                    case 20480: // ABGR Data
+                    case GL_DRM_RGBA_PNT: // ABGR Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -466,8 +464,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -482,7 +479,7 @@ namespace ScopeGLTools
                         }
                         break;
                     // Four bytes per pixel. Bytes 0 to 2 are read as B, G and R.
-                    case 24576: // BGRA Data
+                    case GL_DRM_BGRA_PNT: // BGRA Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -506,8 +503,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -523,13 +519,13 @@ namespace ScopeGLTools
                         break;
                     // The same 4-byte BGR layout, offset by a 54-byte header at the start of the
                     // array.
-                    case 8192: // BMP with out ABGR
+                    case GL_DRM_BMP: // BMP with out ABGR
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
-                                    ByteProg = 4 * (x + (y * m_ImgX)) + 54;
+                                    ByteProg = 4 * (x + (y * m_ImgX)) + BMP_OFFSET;
                                     Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
 
                                     m_Blu = HT_Byte[ByteProg]; // Blue
@@ -547,8 +543,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -575,7 +570,7 @@ namespace ScopeGLTools
                 Xdeflection = 0; Ydeflection = 0;
                 switch (flag_buff)
                 {
-                    case 12288: // RGB Data
+                    case GL_DRM_RGB_PNT: // RGB Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -602,8 +597,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -617,7 +611,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 16384: // BGR Data
+                    case GL_DRM_BGR_PNT: // BGR Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -640,8 +634,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -655,7 +648,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 20480: // ABGR Data
+                    case GL_DRM_RGBA_PNT: // ABGR Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -683,8 +676,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -698,7 +690,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 24576: // BGRA Data
+                    case GL_DRM_BGRA_PNT: // BGRA Data
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
@@ -724,8 +716,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -739,12 +730,12 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 8192: // BMP with out ABGR
+                    case GL_DRM_BMP: // BMP with out ABGR
                         {
                             for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                             {
                                 // Skips the 54-byte header and then whole 4-byte rows.
-                                ByteProg = 54 + 4 * (y * m_ImgX);
+                                ByteProg = BMP_OFFSET + 4 * (y * m_ImgX);
                                 HT_Memstr.Position = ByteProg;
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
@@ -766,8 +757,7 @@ namespace ScopeGLTools
                                     Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                     Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                    flag_buff = m_Config & 2048u;
-                                    if (flag_buff == 2048u)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
                                         vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                     }
@@ -807,12 +797,12 @@ namespace ScopeGLTools
 
                 System.IO.FileStream FilePoint = new System.IO.FileStream(HT_File, System.IO.FileMode.Open);
                 System.IO.BinaryReader FileStream = new System.IO.BinaryReader(FilePoint);
-                ByteProg = 54; // The first 54 bytes are contain the header.
+                ByteProg = BMP_OFFSET; // The first 54 bytes are contain the header.
 
                 flag_buff = m_Config & GL_DRM_FLAG;
                 Xdeflection = 0; Ydeflection = 0;
 
-                FileStream.BaseStream.Position = 54;   // skip header.
+                FileStream.BaseStream.Position = BMP_OFFSET;   // skip header.
 
                 if (flag_buff == GL_DRM_BMP) // A BitMap
                 {
@@ -822,7 +812,7 @@ namespace ScopeGLTools
                         {
                             // Rows start right after the 54-byte header and are m_ImgX * 3
                             // bytes padded to a multiple of 4.
-                            ByteProg = 54 + y * ((3 * m_ImgX + 3) & ~3u);
+                            ByteProg = BMP_OFFSET + y * ((3 * m_ImgX + 3) & ~3u);
                             FileStream.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
@@ -842,8 +832,7 @@ namespace ScopeGLTools
                                 Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                 Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                flag_buff = m_Config & 2048u;
-                                if (flag_buff == 2048u)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {
                                     vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                 }
@@ -860,7 +849,7 @@ namespace ScopeGLTools
                     {
                         for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                         {
-                            ByteProg = 54 + 4 * (y * m_ImgX);
+                            ByteProg = BMP_OFFSET + 4 * (y * m_ImgX);
                             FileStream.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
@@ -881,8 +870,7 @@ namespace ScopeGLTools
                                 Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
                                 Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
 
-                                flag_buff = m_Config & 2048u;
-                                if (flag_buff == 2048u)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {
                                     vBuffer2[0].ColData[ScratchInt].newVC(0.1f, 0.75f, 0.1f);
                                 }
@@ -934,7 +922,7 @@ namespace ScopeGLTools
                 GL.LoadMatrix(ref lookat);
 
                 // Bit 1024 draws each sample as a line from the origin instead of as a point.
-                uint buff_flag = m_Config & 1024u;
+                uint buff_flag = m_Config & GL_LAC_VTR_LIN;
 
                 if (buff_flag == 0)
                 {
@@ -962,18 +950,18 @@ namespace ScopeGLTools
                 // grid, and 0 draws no targets or grid.
                 if ((m_Config & 3u) == 2u)
                 {
-                    buff_flag = m_Config & 768u;
+                    buff_flag = m_Config & GL_LAC_BASE_FLAGS;
                     switch (buff_flag)
                     {
-                        case 256:
+                        case GL_LAC_PER:
                             GL.CallList(GridListTargets2);
                             GL.CallList(GridListPer);
                             break;
-                        case 512:
+                        case GL_LAC_IRE:
                             GL.CallList(GridListTargets2);
                             GL.CallList(GridListIRE);
                             break;
-                        case 768:
+                        case GL_LAC_RGB:
                             GL.CallList(GridListTargets2);
                             GL.CallList(GridListRGB);
                             break;
@@ -983,18 +971,18 @@ namespace ScopeGLTools
                 }
                 else
                 {
-                    buff_flag = m_Config & 768u;
+                    buff_flag = m_Config & GL_LAC_BASE_FLAGS;
                     switch (buff_flag)
                     {
-                        case 256:
+                        case GL_LAC_PER:
                             GL.CallList(GridListTargets);
                             GL.CallList(GridListPer);
                             break;
-                        case 512:
+                        case GL_LAC_IRE:
                             GL.CallList(GridListTargets);
                             GL.CallList(GridListIRE);
                             break;
-                        case 768:
+                        case GL_LAC_RGB:
                             GL.CallList(GridListTargets);
                             GL.CallList(GridListRGB);
                             break;
@@ -1027,7 +1015,7 @@ namespace ScopeGLTools
             GL.MatrixMode(MatrixMode.Modelview);
             GL.LoadMatrix(ref lookat);
 
-            uint buff_flag = m_Config & 1024u;
+            uint buff_flag = m_Config & GL_LAC_VTR_LIN;
 
             if (buff_flag == 0)
             {
@@ -1051,18 +1039,18 @@ namespace ScopeGLTools
                 GL.End();
             }
 
-            buff_flag = m_Config & 768u;
+            buff_flag = m_Config & GL_LAC_BASE_FLAGS;
             switch (buff_flag)
             {
-                case 256:
+                case GL_LAC_PER:
                     GL.CallList(GridListTargets);
                     GL.CallList(GridListPer);
                     break;
-                case 512:
+                case GL_LAC_IRE:
                     GL.CallList(GridListTargets);
                     GL.CallList(GridListIRE);
                     break;
-                case 768:
+                case GL_LAC_RGB:
                     GL.CallList(GridListTargets);
                     GL.CallList(GridListRGB);
                     break;
@@ -1113,7 +1101,7 @@ namespace ScopeGLTools
 
             // Angle of the target in degrees, measured counter-clockwise from the +U (X) axis.
             float adj = (float)Math.Atan2((float)m_V, (float)m_U);
-            adj = (adj * 180) / 3.14159f;
+            adj = (adj * 180) / (float)PI;
 
             // main circle target
             gluPartialDisk(rad - 0.5f, 4, -1 * ((adj - 88) + VTR_MINI_TAR), 5, 0f);

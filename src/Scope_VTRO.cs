@@ -32,7 +32,7 @@ namespace ScopeGLTools
             DataPrep_Pub.PrepResult_Event += DataPrep_Pub_PrepResult_Event;
 
             //Initialize all local variables
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             GridListPer = 0;
             GridListIRE = 0;
             GridListRGB = 0;
@@ -60,7 +60,7 @@ namespace ScopeGLTools
             DataPrep_Pub = HT_Data_Pub;
 
             //Initialize all local variables
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             GridListPer = 0;
             GridListIRE = 0;
             GridListRGB = 0;
@@ -262,7 +262,7 @@ namespace ScopeGLTools
             // restores full scale.
             sat_mode = 1f;
           
-            if ( (m_Config & 8) == 8)
+            if ((m_Config & GL_LUM_VTR_75) == GL_LUM_VTR_75)
             {
                 // With bit 8 set, every channel is multiplied by 0.75 before conversion. For
                 // example, 200 becomes 150, and 255 becomes 191 after the byte cast truncates
@@ -282,7 +282,7 @@ namespace ScopeGLTools
         public override void HT_DataPrep()
         {
             int iii = 0;
-            long len = 0x36;  //54 bytes long
+            long len = BMP_OFFSET;  //54 bytes long
             uint opt;
             float YUVRatioV, YUVRatioH;
 
@@ -296,7 +296,7 @@ namespace ScopeGLTools
                 YUVRatioH = 0;
                 YUVRatioV = 0;
                 switch (opt){
-                    case 12288:
+                    case GL_DRM_RGB_PNT:
                         {
                             // Rows advance by m_ScaleFactor to thin the plotted data. Columns are
                             // always read in full.
@@ -336,8 +336,7 @@ namespace ScopeGLTools
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f)* VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         // With bit 2048 set, every point is drawn in one fixed
                                         // green instead of its own colour.
@@ -357,7 +356,7 @@ namespace ScopeGLTools
                         }
                         break;
 
-                    case 16384:
+                    case GL_DRM_BGR_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -380,8 +379,7 @@ namespace ScopeGLTools
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -396,7 +394,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 20480:
+                    case GL_DRM_RGBA_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -418,8 +416,7 @@ namespace ScopeGLTools
                                     m_V = VTR_V * (m_Red - m_Lum);
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.                                                                           
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -434,7 +431,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 24576:
+                    case GL_DRM_BGRA_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -457,8 +454,7 @@ namespace ScopeGLTools
                                     m_V = VTR_V * (m_Red - m_Lum);
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -473,7 +469,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 8192:
+                    case GL_DRM_BMP:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -482,7 +478,7 @@ namespace ScopeGLTools
                                     // The offset is the same row-major formula plus the 54-byte
                                     // header. For example, with m_ImgX = 640, pixel (0, 1) starts
                                     // at 640 * 4 + 54 = 2614.
-                                    len = (ii + (ij * m_ImgX)) * 4 + 0x36;
+                                    len = (ii + (ij * m_ImgX)) * 4 + BMP_OFFSET;
                                     YUVRatioH = (((float)ii) / (m_ImgX) * m_windowWidth);
                                     m_Blu = HT_Byte[len + 0];
                                     m_Grn = HT_Byte[len + 1];
@@ -497,8 +493,7 @@ namespace ScopeGLTools
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -529,7 +524,7 @@ namespace ScopeGLTools
                 YUVRatioV = 0;
                 switch (opt)
                 {
-                    case 12288:
+                    case GL_DRM_RGB_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -557,8 +552,7 @@ namespace ScopeGLTools
                                              YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -574,7 +568,7 @@ namespace ScopeGLTools
                         }
                         break;
 
-                    case 16384:
+                    case GL_DRM_BGR_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -597,8 +591,7 @@ namespace ScopeGLTools
                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -613,7 +606,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 20480:
+                    case GL_DRM_RGBA_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -640,8 +633,7 @@ namespace ScopeGLTools
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -656,7 +648,7 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 24576:
+                    case GL_DRM_BGRA_PNT:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
@@ -682,8 +674,7 @@ namespace ScopeGLTools
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -698,13 +689,13 @@ namespace ScopeGLTools
                             }
                         }
                         break;
-                    case 8192:
+                    case GL_DRM_BMP:
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
                                 // The 54-byte header is added to every row seek, not only to the
                                 // first one.
-                                len = 0x36 + (0 + (ij * m_ImgX)) * 4;
+                                len = BMP_OFFSET + (0 + (ij * m_ImgX)) * 4;
                                 HT_Memstr.Position = len;
                                 for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                                 {
@@ -724,8 +715,7 @@ namespace ScopeGLTools
                                     YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                    opt = m_Config & 2048;
-                                    if (opt == 2048)
+                                    if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                     }
@@ -766,14 +756,14 @@ namespace ScopeGLTools
                 FileStream fs = new FileStream(HT_File, FileMode.Open);
                 BinaryReader br = new BinaryReader(fs);
 
-                len = 0x36;  //54 Bytes long
+                len = BMP_OFFSET;  //54 Bytes long
                 opt = m_Config & GL_DRM_FLAG;
                 YUVRatioH = 0;
                 YUVRatioV = 0;
 
                 // Pixel data is assumed to start right after the 54-byte header. Each row below
                 // seeks again from there.
-                br.BaseStream.Position = 0x36;
+                br.BaseStream.Position = BMP_OFFSET;
                 //Deal with var opts
 
                 if (opt == GL_DRM_BMP)
@@ -784,7 +774,7 @@ namespace ScopeGLTools
                         {
                             // 24-bit rows are 3 * m_ImgX bytes padded to a multiple of 4.
                             // For example, with 638 columns, row 2 starts at 54 + 3832 = 3886.
-                            len = 0x36 + (uint)(ij * ((m_ImgX * 3 + 3) & ~3u));
+                            len = BMP_OFFSET + (uint)(ij * ((m_ImgX * 3 + 3) & ~3u));
                             br.BaseStream.Position = len;
                             for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                             {
@@ -806,8 +796,7 @@ namespace ScopeGLTools
                                 YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                 YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                opt = m_Config & 2048;
-                                if (opt == 2048)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
                                     vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                 }
@@ -826,7 +815,7 @@ namespace ScopeGLTools
                     {
                         for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                         {
-                            len = 0x36 + (uint)((ij * m_ImgX) * 4);
+                            len = BMP_OFFSET + (uint)((ij * m_ImgX) * 4);
                             br.BaseStream.Position = len;
                             
                             for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
@@ -848,8 +837,7 @@ namespace ScopeGLTools
                                 YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                 YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
-                                opt = m_Config & 2048;
-                                if (opt == 2048)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
                                     vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
                                 }
@@ -907,7 +895,7 @@ namespace ScopeGLTools
             GL.Color3(0.1f, (float).8f, 0.1f);
             switch (opt)
             {
-                case 12288:
+                case GL_DRM_RGB_PNT:
                     {
                         for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                         {
@@ -934,7 +922,7 @@ namespace ScopeGLTools
 
 
 
-                                if ((m_Config & 2048) == 2048)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
                                     GL.Color3(0.1f, 0.75f, 0.1f);
                                 }
@@ -950,7 +938,7 @@ namespace ScopeGLTools
                         }
                     }
                     break;
-                case 20480:
+                case GL_DRM_RGBA_PNT:
                     {
                         for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                         {
@@ -974,7 +962,7 @@ namespace ScopeGLTools
                                 float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
 
 
-                                if ((m_Config & 2048) == 2048)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.                                                      
                                     GL.Color3(0.1f, 0.75f, 0.1f);
                                 }
@@ -989,7 +977,7 @@ namespace ScopeGLTools
                         }
                     }
                     break;
-                case 16384:
+                case GL_DRM_BGR_PNT:
                     {
                         for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                         {
@@ -1016,7 +1004,7 @@ namespace ScopeGLTools
                                 float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
 
 
-                                if ((m_Config & 2048) == 2048)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.                                                                           
                                     GL.Color3(0.1f, 0.75f, 0.1f);
                                 }
@@ -1031,7 +1019,7 @@ namespace ScopeGLTools
                         }
                     }
                     break;
-                case 24576:
+                case GL_DRM_BGRA_PNT:
                     {
                         for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                         {
@@ -1055,7 +1043,7 @@ namespace ScopeGLTools
 
                                 float V = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
                                 float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
-                                if ((m_Config & 2048) == 2048)
+                                if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
                                     GL.Color3(0.1f, 0.75f, 0.1f);
                                 }
@@ -1117,7 +1105,7 @@ namespace ScopeGLTools
 
             // Bit 1024 clear draws each sample as a point. Bit 1024 set draws a line from each
             // sample to the centre.
-            uint opt = m_Config & 1024;
+            uint opt = m_Config & GL_LAC_VTR_LIN;
             int i;
             if (opt == 0)
             {
@@ -1151,22 +1139,22 @@ namespace ScopeGLTools
 
             // Bits 256 and 512 choose the graticule. 768 (both set) selects RGB. With neither set,
             // no targets or graticule are drawn.
-            opt = m_Config & 768;
+            opt = m_Config & GL_LAC_BASE_FLAGS;
 
             // When the low two bits equal 2, the HD target list is used; any other value uses SD.
             if ((m_Config & 3) == 2)
             {
                 switch (opt)
                 {
-                    case 256:
+                    case GL_LAC_PER:
                         GL.CallList(GridListTargets2);
                         GL.CallList(GridListPer);
                         break;
-                    case 512:
+                    case GL_LAC_IRE:
                         GL.CallList(GridListTargets2);
                         GL.CallList(GridListIRE);
                         break;
-                    case 768:
+                    case GL_LAC_RGB:
                         GL.CallList(GridListTargets2);
                         GL.CallList(GridListRGB);
                         break;
@@ -1176,15 +1164,15 @@ namespace ScopeGLTools
             {
                 switch (opt)
                 {
-                    case 256:
+                    case GL_LAC_PER:
                         GL.CallList(GridListTargets);
                         GL.CallList(GridListPer);
                         break;
-                    case 512:
+                    case GL_LAC_IRE:
                         GL.CallList(GridListTargets);
                         GL.CallList(GridListIRE);
                         break;
-                    case 768:
+                    case GL_LAC_RGB:
                         GL.CallList(GridListTargets);
                         GL.CallList(GridListRGB);
                         break;
@@ -1218,7 +1206,7 @@ namespace ScopeGLTools
             GL.MatrixMode(MatrixMode.Modelview);
             GL.LoadMatrix(ref Look);
 
-            uint opt = m_Config & 1024;
+            uint opt = m_Config & GL_LAC_VTR_LIN;
             int i;
             if (opt == 0)
             {
@@ -1247,19 +1235,19 @@ namespace ScopeGLTools
             }
 
 
-            opt = m_Config & 768;
+            opt = m_Config & GL_LAC_BASE_FLAGS;
 
             switch (opt)
             {
-                case 256:
+                case GL_LAC_PER:
                     GL.CallList(GridListTargets);
                     GL.CallList(GridListPer);
                     break;
-                case 512:
+                case GL_LAC_IRE:
                     GL.CallList(GridListTargets);
                     GL.CallList(GridListIRE);
                     break;
-                case 768:
+                case GL_LAC_RGB:
                     GL.CallList(GridListTargets);
                     GL.CallList(GridListRGB);
                     break;
@@ -1320,7 +1308,7 @@ namespace ScopeGLTools
             // HT_DataPrep places points. It is converted to degrees because GL.Rotate and
             // gluPartialDisk take degrees. For example, U = 0 and V > 0 gives 90.
             YUVRatio_H = (float)Math.Atan2(m_V, (double)m_U);
-            YUVRatio_H = YUVRatio_H * 180f / 3.14159f;
+            YUVRatio_H = YUVRatio_H * 180f / (float)PI;
             //Color Disk at Center
             gluPartialDisk(YUVRatio_V - 0.5f, 4, -(YUVRatio_H - 88 + VTR_MINI_TAR), (int)5, 0f);
 

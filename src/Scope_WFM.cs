@@ -39,7 +39,7 @@ namespace ScopeGLTools
         {
             GlControl = GL_Display;
             DataPrep_Pub = HT_Data_Pub;
-            m_Config = 8801;
+            m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
             ScopeFunctionName = ScopeBase.ScopeMode.WFM;
             vBuffer2 = new VBO[1];
             vBuffer2[0] = new VBO(0);
