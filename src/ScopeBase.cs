@@ -239,8 +239,8 @@ namespace ScopeGLTools
         protected ScopeMode ScopeFunctionName;
 
         // VTR
-        protected const float VTR_U = (float)0.492; //0.493111
-        protected const float VTR_V = (float)0.877; //0.877283
+        protected const float VTR_U = 0.492f; //0.493111
+        protected const float VTR_V = 0.877f; //0.877283
         protected const float VTR_VISUAL_ADJ = 192.85487f; // for VTR
         protected const float VTR_MINI_TAR = 2.5f;  // when using cam Z as a 0->10 zoom factor, for vtr scopes, keep the target in bounds
         protected const float VTR_LARG_TAR = 10f;   // RGB scopes, target range is double the VTR value.

@@ -168,7 +168,7 @@ namespace ScopeGLTools
             REFER_DB = HalfMax;
             // About -48.16 dB, roughly the range of an 8-bit step relative to full scale.
             MIN_DB = 20 * (float)Math.Log10(1.0 / 256.0); //-48dB... about 16 bits
-            MAX_DB = (float)0;
+            MAX_DB = 0;
 
             // From here on MaxValue is the 0..100 meter percentage used for bar height and colour
             // bands, no longer a sample range.
@@ -194,47 +194,47 @@ namespace ScopeGLTools
             // The percent becomes a height: y = Win_Height * p / 100. Lines span the full window
             // width here.
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-42
             ChanVal0 = ((-42) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-36
             ChanVal0 = ((-36) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-30
             ChanVal0 = ((-30) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-24
             ChanVal0 = ((-24) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-18
             ChanVal0 = ((-18) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-12
             ChanVal0 = ((-12) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //-6
             ChanVal0 = ((-6) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             //0
             ChanVal0 = ((0) - MIN_DB) * 100 / (MAX_DB - MIN_DB);
             GL.Vertex3(0f, Win_Height * (ChanVal0 / MaxValue), 0f);
-            GL.Vertex3((float)m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
+            GL.Vertex3(m_windowWidth, Win_Height * (ChanVal0 / MaxValue), 0f);
 
             GL.End();
             GL.EndList();
@@ -1427,15 +1427,15 @@ namespace ScopeGLTools
                             // first position. QFont.Begin/End bracket the moves.
                             GL.Translate(0.0, m_windowHeight * 0.1, 0.0);
                             this.qf.Print("100");
-                            GL.Translate(0f, (float)this.m_windowHeight / 6f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 6f, 0f);
                             this.qf.Print(" 80");
-                            GL.Translate(0f, (float)this.m_windowHeight / 6f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 6f, 0f);
                             this.qf.Print(" 60");
-                            GL.Translate(0f, (float)this.m_windowHeight / 6f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 6f, 0f);
                             this.qf.Print(" 40");
-                            GL.Translate(0f, (float)this.m_windowHeight / 6f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 6f, 0f);
                             this.qf.Print(" 20");
-                            GL.Translate(0f, (float)this.m_windowHeight / 6f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 6f, 0f);
                             this.qf.Print("  0");
                             QFont.End();
                             // QFont leaves texturing on, so it is switched off here or the next
@@ -1448,21 +1448,21 @@ namespace ScopeGLTools
                             QFont.Begin();
                             GL.Translate(0.0, m_windowHeight * 0.025, 0.0);
                             this.qf.Print("256");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print("224");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print("192");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print("160");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print("128");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print(" 96");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print(" 64");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print(" 32");
-                            GL.Translate(0f, (float)this.m_windowHeight / 8.9f, 0f);
+                            GL.Translate(0f, this.m_windowHeight / 8.9f, 0f);
                             this.qf.Print("  0");
                             QFont.End();
                             GL.Disable(EnableCap.Texture2D);

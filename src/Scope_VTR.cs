@@ -162,11 +162,11 @@ namespace ScopeGLTools
             GL.LineWidth(1.0f);
             GL.Color3(DataCol);
             GL.Begin(PrimitiveType.Lines);
-            GL.Vertex3(0, (float)m_windowHeight / 2 * -1, 0);
-            GL.Vertex3(0, (float)m_windowHeight / 2 * 1, 0);
+            GL.Vertex3(0, m_windowHeight / 2 * -1, 0);
+            GL.Vertex3(0, m_windowHeight / 2 * 1, 0);
 
-            GL.Vertex3((float)m_windowHeight / 2 * -1, 0, 0);
-            GL.Vertex3((float)m_windowHeight / 2 * 1, 0, 0);
+            GL.Vertex3(m_windowHeight / 2 * -1, 0, 0);
+            GL.Vertex3(m_windowHeight / 2 * 1, 0, 0);
             GL.End();
 
             // The rotation is undone and the matrix popped inside the list, so calling the list
@@ -220,11 +220,11 @@ namespace ScopeGLTools
 
             GL.Color3(DataCol);
             GL.Begin(PrimitiveType.Lines);
-            GL.Vertex3(0, (float)m_windowHeight / 2 * -1, 0);
-            GL.Vertex3(0, (float)m_windowHeight / 2 * 1, 0);
+            GL.Vertex3(0, m_windowHeight / 2 * -1, 0);
+            GL.Vertex3(0, m_windowHeight / 2 * 1, 0);
 
-            GL.Vertex3((float)m_windowHeight / 2 * -1, 0, 0);
-            GL.Vertex3((float)m_windowHeight / 2 * 1, 0, 0);
+            GL.Vertex3(m_windowHeight / 2 * -1, 0, 0);
+            GL.Vertex3(m_windowHeight / 2 * 1, 0, 0);
             GL.End();
 
             GL.Color3(64f / 255f, 64f / 255f, 64f / 255f);
@@ -264,10 +264,10 @@ namespace ScopeGLTools
             // Outer circle radius is half the window height, which is the same scale the data
             // deflection uses. Example: height 600 gives radius 300, and the inner circle at 0.5
             // gives 150.
-            AngleRed = 1.0f * (float)m_windowHeight / 2;
+            AngleRed = 1.0f * m_windowHeight / 2;
             AngleRed = Math.Abs(AngleRed);
             gluDisk(AngleRed, 72, 0f);
-            AngleRed = 0.5f * (float)m_windowHeight / 2;
+            AngleRed = 0.5f * m_windowHeight / 2;
             AngleRed = Math.Abs(AngleRed);
             gluDisk(AngleRed, 36, 0f);
 
@@ -281,10 +281,10 @@ namespace ScopeGLTools
             GL.NewList(GridListIRE, ListMode.Compile);
             GL.Color3(DataCol);
 
-            AngleRed = 1.0f * (float)m_windowHeight / 2;
+            AngleRed = 1.0f * m_windowHeight / 2;
             AngleRed = Math.Abs(AngleRed);
             gluDisk(AngleRed, 72, 0f);
-            AngleRed = 0.5f * (float)m_windowHeight / 2;
+            AngleRed = 0.5f * m_windowHeight / 2;
             AngleRed = Math.Abs(AngleRed);
             gluDisk(AngleRed, 36, 0f);
 
@@ -298,10 +298,10 @@ namespace ScopeGLTools
             GL.NewList(GridListRGB, ListMode.Compile);
             GL.Color3(DataCol);
 
-            AngleRed = 1.0f * (float)m_windowHeight / 2;
+            AngleRed = 1.0f * m_windowHeight / 2;
             AngleRed = Math.Abs(AngleRed);
             gluDisk(AngleRed, 72, 0f);
-            AngleRed = 0.5f * (float)m_windowHeight / 2;
+            AngleRed = 0.5f * m_windowHeight / 2;
             AngleRed = Math.Abs(AngleRed);
             gluDisk(AngleRed, 36, 0f);
 
@@ -361,7 +361,7 @@ namespace ScopeGLTools
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
                                     ByteProg = 3 * (x + (y * m_ImgX));
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Red = HT_Byte[ByteProg]; //red
                                     m_Grn = HT_Byte[ByteProg + 1]; //green
@@ -376,13 +376,13 @@ namespace ScopeGLTools
 
                                     // U is proportional to B - Y and V to R - Y. They become the X
                                     // and Y of the point, so a grey pixel lands at the origin.
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
                                     // A chroma value equal to VTR_VISUAL_ADJ reaches half the
                                     // window height, when VTR_Saturation is 1.
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     // Bit 2048 draws every point in one fixed green instead of the
                                     // pixel's own colour.
@@ -407,7 +407,7 @@ namespace ScopeGLTools
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
                                     ByteProg = 3 * (x + (y * m_ImgX));
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Blu = HT_Byte[ByteProg]; // Blue
                                     m_Grn = HT_Byte[ByteProg + 1]; //green
@@ -418,11 +418,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -447,7 +447,7 @@ namespace ScopeGLTools
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
                                     ByteProg = 4 * (x + (y * m_ImgX));
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Red = HT_Byte[ByteProg]; //red
                                     m_Grn = HT_Byte[ByteProg + 1]; //green
@@ -458,11 +458,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -486,7 +486,7 @@ namespace ScopeGLTools
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
                                     ByteProg = 4 * (x + (y * m_ImgX));
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Blu = HT_Byte[ByteProg]; // Blue
                                     m_Grn = HT_Byte[ByteProg + 1]; //green
@@ -497,11 +497,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -526,7 +526,7 @@ namespace ScopeGLTools
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
                                     ByteProg = 4 * (x + (y * m_ImgX)) + BMP_OFFSET;
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Blu = HT_Byte[ByteProg]; // Blue
                                     m_Grn = HT_Byte[ByteProg + 1]; //green
@@ -537,11 +537,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -591,11 +591,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -628,11 +628,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -656,7 +656,7 @@ namespace ScopeGLTools
                                 HT_Memstr.Position = ByteProg;
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Red = (byte)HT_Memstr.ReadByte(); //red
                                     m_Grn = (byte)HT_Memstr.ReadByte(); //green
@@ -670,11 +670,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -698,7 +698,7 @@ namespace ScopeGLTools
                                 HT_Memstr.Position = ByteProg;
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Blu = (byte)HT_Memstr.ReadByte(); // Blue
                                     m_Grn = (byte)HT_Memstr.ReadByte(); //green
@@ -710,11 +710,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -739,7 +739,7 @@ namespace ScopeGLTools
                                 HT_Memstr.Position = ByteProg;
                                 for (int x = 0; x <= m_ImgX - 1; x++)
                                 {
-                                    Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                    Xdeflection = (float)x / m_ImgX * m_windowWidth;
 
                                     m_Blu = (byte)HT_Memstr.ReadByte(); // Blue
                                     m_Grn = (byte)HT_Memstr.ReadByte(); //green
@@ -751,11 +751,11 @@ namespace ScopeGLTools
 
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                    m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                    m_V = VTR_V * ((float)m_Red - m_Lum);
+                                    m_U = VTR_U * (m_Blu - m_Lum);
+                                    m_V = VTR_V * (m_Red - m_Lum);
 
-                                    Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                    Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                    Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                    Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {
@@ -816,7 +816,7 @@ namespace ScopeGLTools
                             FileStream.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
-                                Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                Xdeflection = (float)x / m_ImgX * m_windowWidth;
                                 m_Blu = FileStream.ReadByte(); // Blue
                                 m_Grn = FileStream.ReadByte(); //green
                                 m_Red = FileStream.ReadByte(); //red
@@ -826,11 +826,11 @@ namespace ScopeGLTools
 
                                 m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                m_V = VTR_V * ((float)m_Red - m_Lum);
+                                m_U = VTR_U * (m_Blu - m_Lum);
+                                m_V = VTR_V * (m_Red - m_Lum);
 
-                                Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {
@@ -853,7 +853,7 @@ namespace ScopeGLTools
                             FileStream.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
-                                Xdeflection = ((float)x / (float)m_ImgX * m_windowWidth);
+                                Xdeflection = (float)x / m_ImgX * m_windowWidth;
                                 m_Blu = FileStream.ReadByte(); // Blue
                                 m_Grn = FileStream.ReadByte(); //green
                                 m_Red = FileStream.ReadByte(); //red
@@ -864,11 +864,11 @@ namespace ScopeGLTools
 
                                 m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
 
-                                m_U = VTR_U * ((float)m_Blu - m_Lum);
-                                m_V = VTR_V * ((float)m_Red - m_Lum);
+                                m_U = VTR_U * (m_Blu - m_Lum);
+                                m_V = VTR_V * (m_Red - m_Lum);
 
-                                Ydeflection = (((float)m_V) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
-                                Xdeflection = (((float)m_U) / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2) * VTR_Saturation);
+                                Ydeflection = m_V / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
+                                Xdeflection = m_U / VTR_VISUAL_ADJ * (m_windowHeight / 2) * VTR_Saturation;
 
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {
@@ -1080,7 +1080,7 @@ namespace ScopeGLTools
             // Linear map of VTR_MINI_TAR. Example: 1 gives 2.3675675 - 1.7567568 = 0.6108107. The
             // result is scaled like the chroma, with full window height this time.
             temp = 2.3675675f * temp - 1.7567568f; // converting degrees to the HEX value display
-            temp = temp / VTR_VISUAL_ADJ * (float)m_windowHeight;
+            temp = temp / VTR_VISUAL_ADJ * m_windowHeight;
             float Lum; // yy
             if (bHD)
             {
@@ -1097,10 +1097,10 @@ namespace ScopeGLTools
             // Distance of the target colour from the centre, scaled like the data points so the
             // boxes sit where pure colours plot.
             float rad = (float)Math.Sqrt(m_U * m_U + m_V * m_V);
-            rad = rad / VTR_VISUAL_ADJ * ((float)m_windowHeight / 2);
+            rad = rad / VTR_VISUAL_ADJ * (m_windowHeight / 2);
 
             // Angle of the target in degrees, measured counter-clockwise from the +U (X) axis.
-            float adj = (float)Math.Atan2((float)m_V, (float)m_U);
+            float adj = (float)Math.Atan2(m_V, m_U);
             adj = (adj * 180) / (float)PI;
 
             // main circle target

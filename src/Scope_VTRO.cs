@@ -257,7 +257,7 @@ namespace ScopeGLTools
         public override void SelectConfig(uint selection)
         {
            
-            m_Config =(uint) selection;
+            m_Config = selection;
             // sat_mode is reset before the bit test so that clearing bit 8 in a later selection
             // restores full scale.
             sat_mode = 1f;
@@ -333,8 +333,8 @@ namespace ScopeGLTools
                                     // Dividing by VTR_VISUAL_ADJ and multiplying by half the
                                     // window height puts a unit-length vector on the outer
                                     // graticule circle. VTR_Saturation scales both axes equally.
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f)* VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f)* VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -376,8 +376,8 @@ namespace ScopeGLTools
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -414,8 +414,8 @@ namespace ScopeGLTools
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.                                                                           
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
@@ -452,8 +452,8 @@ namespace ScopeGLTools
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
                                         vBuffer2[0].ColData[iii].newVC( 0.1f, 0.75f, 0.1f);
@@ -490,8 +490,8 @@ namespace ScopeGLTools
                                     m_Lum = m_Lum_R * m_Red + m_Lum_G * m_Grn + m_Lum_B * m_Blu + m_Lum_Offset;
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -549,8 +549,8 @@ namespace ScopeGLTools
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
 
-                                             YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                             YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -588,8 +588,8 @@ namespace ScopeGLTools
                                     m_V = VTR_V * (m_Red - m_Lum);
 
                                     
-                                   YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                   YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -630,8 +630,8 @@ namespace ScopeGLTools
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
 
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -671,8 +671,8 @@ namespace ScopeGLTools
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
 
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -712,8 +712,8 @@ namespace ScopeGLTools
                                     m_U = VTR_U * (m_Blu - m_Lum);
                                     m_V = VTR_V * (m_Red - m_Lum);
 
-                                    YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                    YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                    YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                     if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                     {  //White.
@@ -793,8 +793,8 @@ namespace ScopeGLTools
                                 m_V = VTR_V * (m_Red - m_Lum);
 
 
-                                YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
@@ -834,8 +834,8 @@ namespace ScopeGLTools
                                 m_U = VTR_U * (m_Blu - m_Lum);
                                 m_V = VTR_V * (m_Red - m_Lum);
 
-                                YUVRatioV = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
-                                YUVRatioH = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                YUVRatioV = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
+                                YUVRatioH = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f) * VTR_Saturation;
 
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
@@ -917,8 +917,8 @@ namespace ScopeGLTools
                                 m_V = VTR_V * (m_Red - m_Lum);
                                 // The coordinates here use the same scale as HT_DataPrep but are
                                 // not multiplied by VTR_Saturation.
-                                float V = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
-                                float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float V = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float U = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
 
 
 
@@ -958,8 +958,8 @@ namespace ScopeGLTools
                                 m_U = VTR_U * (m_Blu - m_Lum);
                                 m_V = VTR_V * (m_Red - m_Lum);
 
-                                float V = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
-                                float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float V = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float U = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
 
 
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
@@ -1000,8 +1000,8 @@ namespace ScopeGLTools
                                 m_U = VTR_U * (m_Blu - m_Lum);
                                 m_V = VTR_V * (m_Red - m_Lum);
 
-                                float V = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
-                                float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float V = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float U = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
 
 
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
@@ -1041,8 +1041,8 @@ namespace ScopeGLTools
                                 m_V = VTR_V * (m_Red - m_Lum);
 
 
-                                float V = ((float)m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
-                                float U = ((float)m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float V = (m_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+                                float U = (m_U / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
                                 if ((m_Config & GL_LAC_VTR_GRN) == GL_LAC_VTR_GRN)
                                 {  //White.
                                     GL.Color3(0.1f, 0.75f, 0.1f);
