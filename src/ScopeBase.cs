@@ -685,8 +685,7 @@ namespace ScopeGLTools
                 GL.End();
                 // Only the base bits 0x300 pick the graticule list, so PER, IRE or RGB. A value of
                 // 0 in those bits draws no grid and, through RenderText, no labels.
-                uint temp = (m_Config & GL_LAC_BASE_FLAGS);
-                switch (temp)
+                switch (m_Config & GL_LAC_BASE_FLAGS)
                 {
                     case GL_LAC_PER:
                         GL.CallList(GridListPer);
@@ -738,8 +737,7 @@ namespace ScopeGLTools
                 GL.Vertex3(vBuffer2[0].PosData[i].x, vBuffer2[0].PosData[i].y, vBuffer2[0].PosData[i].z);
             }
             GL.End();
-            uint temp = (m_Config & GL_LAC_BASE_FLAGS);
-            switch (temp)
+            switch (m_Config & GL_LAC_BASE_FLAGS)
             {
                 case GL_LAC_PER:
                     GL.CallList(GridListPer);
@@ -814,12 +812,12 @@ namespace ScopeGLTools
             double angle = 0;
             // The loop runs slices + 1 times, so the last point repeats the first angle and closes
             // the ring. slices = 0 divides by zero and gives an infinite step.
-            double doubleSlice = (2.0 * PI) / slices;
-            angle = -doubleSlice;
+            double sliceAngle = (2.0 * PI) / slices;
+            angle = -sliceAngle;
             GL.Begin(PrimitiveType.Points);
             for (double i = 0; i <= slices; i++)
             {
-                angle += doubleSlice;
+                angle += sliceAngle;
                 x = radius * System.Math.Cos(angle);
                 y = radius * System.Math.Sin(angle);
                 GL.Vertex3(x, y, z);
@@ -835,11 +833,11 @@ namespace ScopeGLTools
             // Angles are in degrees. The loop adds one step before the first vertex, so points run
             // from start + step to start + sweep + step. LineLoop then joins the last point back
             // to the first.
-            double doubleSlice = (sweep_angle * PI / 180) / slices;
+            double sliceAngle = (sweep_angle * PI / 180) / slices;
             GL.Begin(PrimitiveType.LineLoop);
             for (double i = 0; i <= slices; i++)
             {
-                angle += doubleSlice;
+                angle += sliceAngle;
                 // Sin for x and Cos for y measure the angle clockwise from +y, unlike gluDisk,
                 // which measures counter-clockwise from +x.
                 x = radius * System.Math.Sin(angle);
@@ -958,11 +956,9 @@ namespace ScopeGLTools
 
         public virtual bool Setup()
         {
-            uint temp = 0;
-            temp = (m_Config & GL_LOD_FLAG);
             // Each LOD step doubles the scale factor, from 1 for PERF to 1024 for VLOW. The
             // unassigned values 0xB0..0xF0 give 2048.
-            switch (temp)
+            switch (m_Config & GL_LOD_FLAG)
             {
                 case GL_LOD_PERF:
                     m_ScaleFactor = 1;
@@ -1004,8 +1000,7 @@ namespace ScopeGLTools
             
             // Mask 0x7 leaves out bit 0x8 (GL_LUM_VTR_75), so the 7.5 IRE variant picks the same
             // coefficients as plain YUV; GL_LUM_OFF falls through to the Rec.709 default.
-            temp = (m_Config & 0x7);
-            switch (temp)
+            switch (m_Config & 0x7)
             {
                 case GL_LUM_YUV:
                     // REC.6xx
@@ -1205,8 +1200,7 @@ namespace ScopeGLTools
 
         protected virtual void RenderText()
         {
-            uint temp = (m_Config & GL_LAC_BASE_FLAGS);
-            switch (temp)
+            switch (m_Config & GL_LAC_BASE_FLAGS)
             {
                 case GL_LAC_PER:
                     QuickFont.QFont.Begin();

@@ -130,10 +130,6 @@ namespace ScopeGLTools
             if (GridListIRE != 0) { GL.DeleteLists(GridListIRE, 1); }
             if (GridListRGB != 0) { GL.DeleteLists(GridListRGB, 1); }
 
-            float buff_col = 0;
-            float buff_col2 = 0;
-            float buff_col3 = 0;
-
             // The dashed and partial axes are drawn rotated by this many degrees about Z, around
             // the plain horizontal and vertical axes.
             float TargetAngle = 33f;
@@ -141,23 +137,12 @@ namespace ScopeGLTools
             // the 0.299/0.587/0.114 luma weights.
             GridListTargets = GL.GenLists(1);
             GL.NewList(GridListTargets, ListMode.Compile);
-            buff_col = 255; buff_col2 = 0; buff_col3 = 0;
-            YUVTargets(buff_col, buff_col2, buff_col3, "R");
-
-            buff_col = 0; buff_col2 = 255; buff_col3 = 0;
-            YUVTargets(buff_col, buff_col2, buff_col3, "G");
-
-            buff_col = 0; buff_col2 = 0; buff_col3 = 255;
-            YUVTargets(buff_col, buff_col2, buff_col3, "B");
-
-            buff_col = 255; buff_col2 = 255; buff_col3 = 0;
-            YUVTargets(buff_col, buff_col2, buff_col3, "Y");
-
-            buff_col = 0; buff_col2 = 255; buff_col3 = 255;
-            YUVTargets(buff_col, buff_col2, buff_col3, "C");
-
-            buff_col = 255; buff_col2 = 0; buff_col3 = 255;
-            YUVTargets(buff_col, buff_col2, buff_col3, "M");
+            YUVTargets(255, 0, 0, "R");
+            YUVTargets(0, 255, 0, "G");
+            YUVTargets(0, 0, 255, "B");
+            YUVTargets(255, 255, 0, "Y");
+            YUVTargets(0, 255, 255, "C");
+            YUVTargets(255, 0, 255, "M");
 
             GL.LineWidth(1.0f);
             GL.Color3(DataCol);
@@ -200,23 +185,12 @@ namespace ScopeGLTools
             //-------- preparing the TARGET graphics
             GridListTargets2 = GL.GenLists(1);
             GL.NewList(GridListTargets2, ListMode.Compile);
-            buff_col = 255; buff_col2 = 0; buff_col3 = 0;
-            YUVTargets(buff_col, buff_col2, buff_col3, "R", true);
-
-            buff_col = 0; buff_col2 = 255; buff_col3 = 0;
-            YUVTargets(buff_col, buff_col2, buff_col3, "G", true);
-
-            buff_col = 0; buff_col2 = 0; buff_col3 = 255;
-            YUVTargets(buff_col, buff_col2, buff_col3, "B", true);
-
-            buff_col = 255; buff_col2 = 255; buff_col3 = 0;
-            YUVTargets(buff_col, buff_col2, buff_col3, "Y", true);
-
-            buff_col = 0; buff_col2 = 255; buff_col3 = 255;
-            YUVTargets(buff_col, buff_col2, buff_col3, "C", true);
-
-            buff_col = 255; buff_col2 = 0; buff_col3 = 255;
-            YUVTargets(buff_col, buff_col2, buff_col3, "M", true);
+            YUVTargets(255, 0, 0, "R", true);
+            YUVTargets(0, 255, 0, "G", true);
+            YUVTargets(0, 0, 255, "B", true);
+            YUVTargets(255, 255, 0, "Y", true);
+            YUVTargets(0, 255, 255, "C", true);
+            YUVTargets(255, 0, 255, "M", true);
 
             GL.Color3(DataCol);
             GL.Begin(PrimitiveType.Lines);
@@ -922,9 +896,7 @@ namespace ScopeGLTools
                 GL.LoadMatrix(ref lookat);
 
                 // Bit 1024 draws each sample as a line from the origin instead of as a point.
-                uint buff_flag = m_Config & GL_LAC_VTR_LIN;
-
-                if (buff_flag == 0)
+                if ((m_Config & GL_LAC_VTR_LIN) == 0)
                 {
                     GL.Begin(PrimitiveType.Points);
                     for (int i = 0; i < vBuffer2[0].Size; i++)
@@ -950,8 +922,7 @@ namespace ScopeGLTools
                 // grid, and 0 draws no targets or grid.
                 if ((m_Config & 3u) == 2u)
                 {
-                    buff_flag = m_Config & GL_LAC_BASE_FLAGS;
-                    switch (buff_flag)
+                    switch (m_Config & GL_LAC_BASE_FLAGS)
                     {
                         case GL_LAC_PER:
                             GL.CallList(GridListTargets2);
@@ -971,8 +942,7 @@ namespace ScopeGLTools
                 }
                 else
                 {
-                    buff_flag = m_Config & GL_LAC_BASE_FLAGS;
-                    switch (buff_flag)
+                    switch (m_Config & GL_LAC_BASE_FLAGS)
                     {
                         case GL_LAC_PER:
                             GL.CallList(GridListTargets);
@@ -1015,9 +985,7 @@ namespace ScopeGLTools
             GL.MatrixMode(MatrixMode.Modelview);
             GL.LoadMatrix(ref lookat);
 
-            uint buff_flag = m_Config & GL_LAC_VTR_LIN;
-
-            if (buff_flag == 0)
+            if ((m_Config & GL_LAC_VTR_LIN) == 0)
             {
                 GL.Begin(PrimitiveType.Points);
                 for (int i = 0; i < vBuffer2[0].Size; i++)
@@ -1039,8 +1007,7 @@ namespace ScopeGLTools
                 GL.End();
             }
 
-            buff_flag = m_Config & GL_LAC_BASE_FLAGS;
-            switch (buff_flag)
+            switch (m_Config & GL_LAC_BASE_FLAGS)
             {
                 case GL_LAC_PER:
                     GL.CallList(GridListTargets);

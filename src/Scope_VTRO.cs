@@ -121,7 +121,7 @@ namespace ScopeGLTools
             if (GridListPer != 0) { GL.DeleteLists(GridListPer, 1); }; //Check for overwriting list;
             if (GridListIRE != 0) { GL.DeleteLists(GridListIRE, 1); }; //Check for overwriting list;
             if (GridListRGB != 0) { GL.DeleteLists(GridListRGB, 1); }; //Check for overwriting list;
-            Single R, G, B, degress;
+            Single degress;
 
             degress = 33;
 
@@ -129,12 +129,12 @@ namespace ScopeGLTools
             // HT_Render chooses it unless (m_Config & 3) == 2.
             GridListTargets = GL.GenLists(1);
             GL.NewList(GridListTargets, ListMode.Compile);
-            R = 255; G = 0; B = 0; YUVTargets(R, G, B, "R");
-            R = 0; G = 255; B = 0; YUVTargets(R, G, B, "G");
-            R = 0; G = 0; B = 255; YUVTargets(R, G, B, "B");
-            R = 255; G = 255; B = 0; YUVTargets(R, G, B, "Y");
-            R = 0; G = 255; B = 255; YUVTargets(R, G, B, "C");
-            R = 255; G = 0; B = 255; YUVTargets(R, G, B, "M");
+            YUVTargets(255, 0, 0, "R");
+            YUVTargets(0, 255, 0, "G");
+            YUVTargets(0, 0, 255, "B");
+            YUVTargets(255, 255, 0, "Y");
+            YUVTargets(0, 255, 255, "C");
+            YUVTargets(255, 0, 255, "M");
             GL.LineWidth(1);
             //Draw (I).
             //
@@ -174,12 +174,12 @@ namespace ScopeGLTools
             //Display list 2
             GridListTargets2 = GL.GenLists(1);
             GL.NewList(GridListTargets2, ListMode.Compile);
-            R = 255; G = 0; B = 0; YUVTargets(R, G, B, "R", true);
-            R = 0; G = 255; B = 0; YUVTargets(R, G, B, "G", true);
-            R = 0; G = 0; B = 255; YUVTargets(R, G, B, "B", true);
-            R = 255; G = 255; B = 0; YUVTargets(R, G, B, "Y", true);
-            R = 0; G = 255; B = 255; YUVTargets(R, G, B, "C", true);
-            R = 255; G = 0; B = 255; YUVTargets(R, G, B, "M", true);
+            YUVTargets(255, 0, 0, "R", true);
+            YUVTargets(0, 255, 0, "G", true);
+            YUVTargets(0, 0, 255, "B", true);
+            YUVTargets(255, 255, 0, "Y", true);
+            YUVTargets(0, 255, 255, "C", true);
+            YUVTargets(255, 0, 255, "M", true);
 
             GL.Color3(robot_grey);
             GL.Begin(PrimitiveType.Lines);
@@ -1105,9 +1105,8 @@ namespace ScopeGLTools
 
             // Bit 1024 clear draws each sample as a point. Bit 1024 set draws a line from each
             // sample to the centre.
-            uint opt = m_Config & GL_LAC_VTR_LIN;
             int i;
-            if (opt == 0)
+            if ((m_Config & GL_LAC_VTR_LIN) == 0)
             {
                 GL.Begin(PrimitiveType.Points);
                 // Only the first Size entries are drawn, so any stale entries past that count are
@@ -1139,12 +1138,11 @@ namespace ScopeGLTools
 
             // Bits 256 and 512 choose the graticule. 768 (both set) selects RGB. With neither set,
             // no targets or graticule are drawn.
-            opt = m_Config & GL_LAC_BASE_FLAGS;
 
             // When the low two bits equal 2, the HD target list is used; any other value uses SD.
             if ((m_Config & 3) == 2)
             {
-                switch (opt)
+                switch (m_Config & GL_LAC_BASE_FLAGS)
                 {
                     case GL_LAC_PER:
                         GL.CallList(GridListTargets2);
@@ -1162,7 +1160,7 @@ namespace ScopeGLTools
             }
             else
             {
-                switch (opt)
+                switch (m_Config & GL_LAC_BASE_FLAGS)
                 {
                     case GL_LAC_PER:
                         GL.CallList(GridListTargets);
@@ -1206,9 +1204,8 @@ namespace ScopeGLTools
             GL.MatrixMode(MatrixMode.Modelview);
             GL.LoadMatrix(ref Look);
 
-            uint opt = m_Config & GL_LAC_VTR_LIN;
             int i;
-            if (opt == 0)
+            if ((m_Config & GL_LAC_VTR_LIN) == 0)
             {
                 GL.Begin(PrimitiveType.Points);
                 for (i = 0; i < vBuffer2[0].Size; i++)
@@ -1234,10 +1231,7 @@ namespace ScopeGLTools
 
             }
 
-
-            opt = m_Config & GL_LAC_BASE_FLAGS;
-
-            switch (opt)
+            switch (m_Config & GL_LAC_BASE_FLAGS)
             {
                 case GL_LAC_PER:
                     GL.CallList(GridListTargets);
