@@ -176,7 +176,7 @@ namespace ScopeGLTools
             // Full-scale range for the bit depth, e.g. 16 bits gives 65536; a signed sample of
             // 32767 then maps to about +0.5 * Win_Height, keeping traces inside the grid's ±0.5
             // band.
-            float bit_Comp = (float)Math.Pow(2.0, (double)bitsPerSample);
+            float bit_Comp = (float)Math.Pow(2.0, bitsPerSample);
             for (uint Cycles_Count = 0; Cycles_Count < vBuffer2[0].Size; Cycles_Count++)
             {
                 // x runs from 0 up to just under Win_Width; with 1024 points, sample 512 lands at
@@ -252,7 +252,7 @@ namespace ScopeGLTools
 
                 // Camera centred on half the window width so x values from 0 to Win_Width sit
                 // across the view; the distance scales with m_Zdelta.
-                Matrix4 lookat = Matrix4.LookAt(m_windowWidth / 2, 0.0f, (float)m_Zdelta * 2.7f,
+                Matrix4 lookat = Matrix4.LookAt(m_windowWidth / 2, 0.0f, m_Zdelta * 2.7f,
                                                 m_windowWidth / 2, 0.0f, 0.0f,
                                                 0.0f, 1.0f, 0.0f);
 
@@ -341,7 +341,7 @@ namespace ScopeGLTools
                 GL.ClearColor(Color.Black);
                 GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);		// Clear The Screen And The Depth Buffer
 
-                Matrix4 lookat = Matrix4.LookAt(m_windowWidth / 2, 0.0f, (float)m_Zdelta * 2.7f,
+                Matrix4 lookat = Matrix4.LookAt(m_windowWidth / 2, 0.0f, m_Zdelta * 2.7f,
                                                 m_windowWidth / 2, 0.0f, 0.0f,
                                                 0.0f, 1.0f, 0.0f);
 

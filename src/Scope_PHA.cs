@@ -102,7 +102,7 @@ namespace ScopeGLTools
 
             // Largest possible vector length for the bit depth, full scale on both axes: 16 bits
             // gives sqrt(2) * 65536, about 92682.
-            float comp = (float)Math.Pow(2,(double)bitsPerSample);
+            float comp = (float)Math.Pow(2,bitsPerSample);
             MaxMag = (float)Math.Sqrt((float)(comp * comp + comp * comp));
             // Stored for window scaling; HT_DataPrep recomputes it each frame because the window
             // height may change.
@@ -277,7 +277,7 @@ namespace ScopeGLTools
                 GL.ClearColor(Color.Black);
                 GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);		// Clear The Screen And The Depth Buffer
 
-                Matrix4 lookat = Matrix4.LookAt(0.0f, 0.0f, (float)m_Zdelta * 2.7f,
+                Matrix4 lookat = Matrix4.LookAt(0.0f, 0.0f, m_Zdelta * 2.7f,
                                                 0.0f, 0.0f, 0.0f,
                                                 0.0f, 1.0f, 0.0f);
 
@@ -360,7 +360,7 @@ namespace ScopeGLTools
                 GL.ClearColor(Color.Black);
                 GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);		// Clear The Screen And The Depth Buffer
 
-                Matrix4 lookat = Matrix4.LookAt(0.0f, 0.0f, (float)m_Zdelta * 2.7f,
+                Matrix4 lookat = Matrix4.LookAt(0.0f, 0.0f, m_Zdelta * 2.7f,
                                                 0.0f, 0.0f, 0.0f,
                                                 0.0f, 1.0f, 0.0f);
 
