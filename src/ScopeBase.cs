@@ -604,8 +604,8 @@ namespace ScopeGLTools
             float FoV = 0.9075705F;//52 deg.
             m_windowWidth = width;
             m_windowHeight = height;
-            Matrix4 perpective = Matrix4.CreatePerspectiveFieldOfView(FoV, m_windowWidth / m_windowHeight, 20.0f, 2000.0f);
-            GL.LoadMatrix(ref perpective);
+            Matrix4 perspective = Matrix4.CreatePerspectiveFieldOfView(FoV, m_windowWidth / m_windowHeight, 20.0f, 2000.0f);
+            GL.LoadMatrix(ref perspective);
 
             GL.ClearColor(System.Drawing.Color.Black);
             return true;

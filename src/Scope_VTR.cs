@@ -92,7 +92,7 @@ namespace ScopeGLTools
         {
             // Grey used for the axes and the percentage circles.
             Color DataCol = Color.FromArgb(96, 96, 96);
-            float AngleRed = 0f;
+            float radius = 0f;
 
             GL.PolygonMode(MaterialFace.FrontAndBack, PolygonMode.Line);
             GL.ClearColor(0f, 0f, 0f, 0f);
@@ -238,12 +238,12 @@ namespace ScopeGLTools
             // Outer circle radius is half the window height, which is the same scale the data
             // deflection uses. Example: height 600 gives radius 300, and the inner circle at 0.5
             // gives 150.
-            AngleRed = 1.0f * m_windowHeight / 2;
-            AngleRed = Math.Abs(AngleRed);
-            gluDisk(AngleRed, 72, 0f);
-            AngleRed = 0.5f * m_windowHeight / 2;
-            AngleRed = Math.Abs(AngleRed);
-            gluDisk(AngleRed, 36, 0f);
+            radius = 1.0f * m_windowHeight / 2;
+            radius = Math.Abs(radius);
+            gluDisk(radius, 72, 0f);
+            radius = 0.5f * m_windowHeight / 2;
+            radius = Math.Abs(radius);
+            gluDisk(radius, 36, 0f);
 
             GL.EndList();
             //---------- END
@@ -255,12 +255,12 @@ namespace ScopeGLTools
             GL.NewList(GridListIRE, ListMode.Compile);
             GL.Color3(DataCol);
 
-            AngleRed = 1.0f * m_windowHeight / 2;
-            AngleRed = Math.Abs(AngleRed);
-            gluDisk(AngleRed, 72, 0f);
-            AngleRed = 0.5f * m_windowHeight / 2;
-            AngleRed = Math.Abs(AngleRed);
-            gluDisk(AngleRed, 36, 0f);
+            radius = 1.0f * m_windowHeight / 2;
+            radius = Math.Abs(radius);
+            gluDisk(radius, 72, 0f);
+            radius = 0.5f * m_windowHeight / 2;
+            radius = Math.Abs(radius);
+            gluDisk(radius, 36, 0f);
 
             GL.EndList();
             //---------- END
@@ -272,12 +272,12 @@ namespace ScopeGLTools
             GL.NewList(GridListRGB, ListMode.Compile);
             GL.Color3(DataCol);
 
-            AngleRed = 1.0f * m_windowHeight / 2;
-            AngleRed = Math.Abs(AngleRed);
-            gluDisk(AngleRed, 72, 0f);
-            AngleRed = 0.5f * m_windowHeight / 2;
-            AngleRed = Math.Abs(AngleRed);
-            gluDisk(AngleRed, 36, 0f);
+            radius = 1.0f * m_windowHeight / 2;
+            radius = Math.Abs(radius);
+            gluDisk(radius, 72, 0f);
+            radius = 0.5f * m_windowHeight / 2;
+            radius = Math.Abs(radius);
+            gluDisk(radius, 36, 0f);
 
             GL.EndList();
 
@@ -760,23 +760,23 @@ namespace ScopeGLTools
                 // bpp uses 4. The config only has to select BMP.
                 bool checkBPP24 = FileHeader.BitsPerPixel == 24;
                 bool checkBPP32 = FileHeader.BitsPerPixel == 32;
-                bool checkValid = !FileHeader.IsBitmapValid(true);
+                bool invalidBitmap = !FileHeader.IsBitmapValid(true);
 
                 // Returns without sending anything if the file is missing, is not 24 or 32 bits
                 // a pixel, or the header is not valid.
-                if (!System.IO.File.Exists(HT_File) || (!checkBPP32 && !checkBPP24) || checkValid == true)
+                if (!System.IO.File.Exists(HT_File) || (!checkBPP32 && !checkBPP24) || invalidBitmap == true)
                 {
                     return;
                 }
 
-                System.IO.FileStream FilePoint = new System.IO.FileStream(HT_File, System.IO.FileMode.Open);
-                System.IO.BinaryReader FileStream = new System.IO.BinaryReader(FilePoint);
+                System.IO.FileStream file = new System.IO.FileStream(HT_File, System.IO.FileMode.Open);
+                System.IO.BinaryReader reader = new System.IO.BinaryReader(file);
                 ByteProg = BMP_OFFSET; // The first 54 bytes are contain the header.
 
                 flag_buff = m_Config & GL_DRM_FLAG;
                 Xdeflection = 0; Ydeflection = 0;
 
-                FileStream.BaseStream.Position = BMP_OFFSET;   // skip header.
+                reader.BaseStream.Position = BMP_OFFSET;   // skip header.
 
                 if (flag_buff == GL_DRM_BMP) // A BitMap
                 {
@@ -787,13 +787,13 @@ namespace ScopeGLTools
                             // Rows start right after the 54-byte header and are m_ImgX * 3
                             // bytes padded to a multiple of 4.
                             ByteProg = BMP_OFFSET + y * ((3 * m_ImgX + 3) & ~3u);
-                            FileStream.BaseStream.Position = ByteProg;
+                            reader.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
                                 Xdeflection = (float)x / m_ImgX * m_windowWidth;
-                                m_Blu = FileStream.ReadByte(); // Blue
-                                m_Grn = FileStream.ReadByte(); //green
-                                m_Red = FileStream.ReadByte(); //red
+                                m_Blu = reader.ReadByte(); // Blue
+                                m_Grn = reader.ReadByte(); //green
+                                m_Red = reader.ReadByte(); //red
                                 m_Blu = (byte)(m_Blu * sat_mode);
                                 m_Grn = (byte)(m_Grn * sat_mode);
                                 m_Red = (byte)(m_Red * sat_mode);
@@ -824,14 +824,14 @@ namespace ScopeGLTools
                         for (int y = 0; y <= m_ImgY - 1; y = y + (int)m_ScaleFactor)
                         {
                             ByteProg = BMP_OFFSET + 4 * (y * m_ImgX);
-                            FileStream.BaseStream.Position = ByteProg;
+                            reader.BaseStream.Position = ByteProg;
                             for (int x = 0; x <= m_ImgX - 1; x++)
                             {
                                 Xdeflection = (float)x / m_ImgX * m_windowWidth;
-                                m_Blu = FileStream.ReadByte(); // Blue
-                                m_Grn = FileStream.ReadByte(); //green
-                                m_Red = FileStream.ReadByte(); //red
-                                FileStream.ReadByte();
+                                m_Blu = reader.ReadByte(); // Blue
+                                m_Grn = reader.ReadByte(); //green
+                                m_Red = reader.ReadByte(); //red
+                                reader.ReadByte();
                                 m_Blu = (byte)(m_Blu * sat_mode);
                                 m_Grn = (byte)(m_Grn * sat_mode);
                                 m_Red = (byte)(m_Red * sat_mode);
@@ -857,16 +857,16 @@ namespace ScopeGLTools
                             }
                         }
                     }
-                    FileStream.Close();
-                    FilePoint.Close();
+                    reader.Close();
+                    file.Close();
                 }
                 else
                 {
                     // A file source with a non-BMP config still sends the buffer below, without
                     // new points.
                     MessageBox.Show("Wrong Input selected", "Using Bitmap, With Non-Bitmap Config selected");
-                    FileStream.Close();
-                    FilePoint.Close();
+                    reader.Close();
+                    file.Close();
                 }
                 DataPrep_Pub.SendtoMain(vBuffer2, _HT_id);
                 // Clears the path so the same file is not prepared again on the next call.

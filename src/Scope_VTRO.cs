@@ -82,7 +82,7 @@ namespace ScopeGLTools
             //Set Color Array for various colors used in the rendering
             Color robot_grey = System.Drawing.Color.FromArgb(96, 96, 96);
 
-            float tangent_g = 0.0f;
+            float radius = 0.0f;
 
             //Init Enviroments and OpenGL
             GL.PolygonMode(MaterialFace.FrontAndBack, PolygonMode.Fill);
@@ -121,9 +121,9 @@ namespace ScopeGLTools
             if (GridListPer != 0) { GL.DeleteLists(GridListPer, 1); }; //Check for overwriting list;
             if (GridListIRE != 0) { GL.DeleteLists(GridListIRE, 1); }; //Check for overwriting list;
             if (GridListRGB != 0) { GL.DeleteLists(GridListRGB, 1); }; //Check for overwriting list;
-            Single degress;
+            Single degrees;
 
-            degress = 33;
+            degrees = 33;
 
             // The first target list holds the SD targets, the axes and a rotated cross hatch.
             // HT_Render chooses it unless (m_Config & 3) == 2.
@@ -148,9 +148,9 @@ namespace ScopeGLTools
 
             //Cross hatch
             GL.PushMatrix();
-            // The cross hatch is drawn in a frame rotated by degress, and the rotation is undone
+            // The cross hatch is drawn in a frame rotated by degrees, and the rotation is undone
             // before PopMatrix. Each axis keeps a gap between -0.5 and +0.5 of the radius.
-            GL.Rotate(degress, 0, 0, 1);
+            GL.Rotate(degrees, 0, 0, 1);
             GL.Enable(EnableCap.LineSmooth);
 
             GL.Begin(PrimitiveType.Lines);
@@ -166,7 +166,7 @@ namespace ScopeGLTools
             GL.End();
 
             GL.Disable(EnableCap.LineSmooth);
-            GL.Rotate(-degress, 0, 0, 1);
+            GL.Rotate(-degrees, 0, 0, 1);
 
             GL.PopMatrix();
             GL.EndList();
@@ -191,7 +191,7 @@ namespace ScopeGLTools
 
             GL.Color3(0.25098040f, 0.25098040f, 0.25098040f);
             GL.PushMatrix();
-            GL.Rotate(degress, 0, 0, 1);
+            GL.Rotate(degrees, 0, 0, 1);
             GL.Enable(EnableCap.LineStipple);
             GL.Enable(EnableCap.LineSmooth);
             GL.LineStipple(2, 52428);
@@ -208,7 +208,7 @@ namespace ScopeGLTools
 
             GL.Disable(EnableCap.LineStipple);
             GL.Disable(EnableCap.LineSmooth);
-            GL.Rotate(-degress, 0, 0, 1);
+            GL.Rotate(-degrees, 0, 0, 1);
             GL.PopMatrix();
             GL.EndList();
 
@@ -219,36 +219,36 @@ namespace ScopeGLTools
             // The outer circle has radius half the window height, matching the scale used for
             // plotted points. The inner circle is half that radius. For example, a height of 600
             // gives radii 300 and 150.
-            tangent_g = 1.00f * (m_windowHeight / 2f);
-            tangent_g = Math.Abs(tangent_g);
-            gluDisk(tangent_g, 72, 0.00f);
-            tangent_g = 0.5f * (m_windowHeight / 2f);
-            tangent_g = Math.Abs(tangent_g);
-            gluDisk(tangent_g, 36, 0.00f);
+            radius = 1.00f * (m_windowHeight / 2f);
+            radius = Math.Abs(radius);
+            gluDisk(radius, 72, 0.00f);
+            radius = 0.5f * (m_windowHeight / 2f);
+            radius = Math.Abs(radius);
+            gluDisk(radius, 36, 0.00f);
             GL.EndList();
 
             //IRE Graticule
             GridListIRE = GL.GenLists(1);
             GL.NewList(GridListIRE, ListMode.Compile);
             GL.Color3(robot_grey);
-            tangent_g = 1.00f * (m_windowHeight / 2f);
-            tangent_g = Math.Abs(tangent_g);
-            gluDisk(tangent_g, 72, 0.00f);
-            tangent_g = 0.5f * (m_windowHeight / 2f);
-            tangent_g = Math.Abs(tangent_g);
-            gluDisk(tangent_g, 36, 0.00f);
+            radius = 1.00f * (m_windowHeight / 2f);
+            radius = Math.Abs(radius);
+            gluDisk(radius, 72, 0.00f);
+            radius = 0.5f * (m_windowHeight / 2f);
+            radius = Math.Abs(radius);
+            gluDisk(radius, 36, 0.00f);
             GL.EndList();
 
             //RGB Graticule
             GridListRGB = GL.GenLists(1);
             GL.NewList(GridListRGB, ListMode.Compile);
             GL.Color3(robot_grey);
-            tangent_g = 1.00f * (m_windowHeight / 2f);
-            tangent_g = Math.Abs(tangent_g);
-            gluDisk(tangent_g, 72, 0.00f);
-            tangent_g = 0.5f * (m_windowHeight / 2f);
-            tangent_g = Math.Abs(tangent_g);
-            gluDisk(tangent_g, 36, 0.00f);
+            radius = 1.00f * (m_windowHeight / 2f);
+            radius = Math.Abs(radius);
+            gluDisk(radius, 72, 0.00f);
+            radius = 0.5f * (m_windowHeight / 2f);
+            radius = Math.Abs(radius);
+            gluDisk(radius, 36, 0.00f);
             GL.EndList();
          
             return true;
@@ -741,16 +741,16 @@ namespace ScopeGLTools
                 // This repeats the test in the enclosing condition.
                 if (HT_File == String.Empty) return;
                 BitmapHeader.Windows3XHeader hed = new BitmapHeader.Windows3XHeader(HT_File);
-                bool Exsists, c24b, c32b, InvalidBitmap;
+                bool Exists, c24b, c32b, InvalidBitmap;
 
 
-                Exsists = File.Exists(HT_File);
+                Exists = File.Exists(HT_File);
                 c24b = (hed.BitsPerPixel == 24);
                 c32b = (hed.BitsPerPixel == 32);
                 InvalidBitmap = !hed.IsBitmapValid(true);
                 // The method returns without reading when the file is missing, the header is not
                 // a valid bitmap, or its depth is not the 24 or 32 bits handled further down.
-                if (Exsists != true || (c32b != true && c24b != true) || InvalidBitmap) { return; }
+                if (Exists != true || (c32b != true && c24b != true) || InvalidBitmap) { return; }
 
 
                 FileStream fs = new FileStream(HT_File, FileMode.Open);

@@ -59,7 +59,7 @@ namespace ScopeGLTools
             set { winDivision = value; }
         }
         private float winWidth;
-        private float winHieght;
+        private float winHeight;
         private float charW;
         private float charH;
         private float charS;
@@ -88,11 +88,11 @@ namespace ScopeGLTools
         {
 
             winWidth = windowWidth;
-            winHieght = windowHieght;
+            winHeight = windowHieght;
 
             // A zero window height gives zero-sized glyphs that draw nothing visible, and nothing
             // here rejects it.
-            charH = (winHieght / winDivision);
+            charH = (winHeight / winDivision);
             charW = charH / 2.0f;
             charS = charW * 2.5f;
 
