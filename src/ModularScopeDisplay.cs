@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using OpenTK;
 using OpenTK.Graphics;
-using ScopeGLTools;
 using System.IO;
 
 namespace ScopeGLTools
@@ -72,7 +71,7 @@ namespace ScopeGLTools
         /// Default Constructor for a Scope Display, which configures the display to a defined Scope, including its Operation and Model Data Publisher.
         /// </summary>
         /// <param name="GL_Display">A GLControl display window for which the TessScope is to be shown on</param>
-        /// <param name="mode">(optional) The Musical Operation for which to initialize the TessScope to</param>
+        /// <param name="mode">(optional) The Scope Operation for which to initialize the TessScope to</param>
         /// <param name="HT_ID">(optional) The thread ID with which the PreData_Publisher for the scope is specified to be associated with</param>
         public ModularScopeDisplay(ref GLControl GL_Display, ScopeBase.ScopeMode mode = ScopeBase.ScopeMode.OFF, uint HT_ID = 0)
         {
@@ -143,7 +142,7 @@ namespace ScopeGLTools
         /// </summary>
         /// <param name="GL_Display">A reference to a GLControl display window for which the TessScope is to be shown on</param>
         /// <param name="HT_Data_Pub">A reference to a DataPublisher Object for which to pipe Scope Data through</param>
-        /// <param name="mode">The Musical Operation for which to initialize the TessScope to</param>
+        /// <param name="mode">The Scope Operation for which to initialize the TessScope to</param>
         /// <param name="HT_ID">(optional) The Thread ID with which the PreData_Publisher for the scope is specified to be associated with</param>
         public ModularScopeDisplay(ref GLControl GL_Display, ref PreData_Publisher HT_Data_Pub, ScopeBase.ScopeMode mode = ScopeBase.ScopeMode.OFF, uint HT_ID = 0)
         {
@@ -606,7 +605,7 @@ namespace ScopeGLTools
         /// Change the Scope Operation of the display, by specifying its parameters to use from previous class arguments
         /// </summary>
         /// <param name="GL_Display">The OpenGL window the Scope uses for its rendering</param>
-        /// <param name="mode">The Musical Operation to be constructed</param>
+        /// <param name="mode">The Scope Operation to be constructed</param>
         public virtual void ChangeScopeAdv(ref GLControl GL_Display, ScopeBase.ScopeMode mode = ScopeBase.ScopeMode.OFF)
         {
 
@@ -717,7 +716,7 @@ namespace ScopeGLTools
                 this.sBase._HT_ID = this.Thread_id;
                 this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
-                if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
+                if (this.audSampleRate != 0 && this.audChannels != 0 && this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
                 // Audio scopes are initialised only when sample rate, channels, bit depth and
                 // buffer length are all nonzero. Otherwise the new scope keeps whatever defaults
@@ -730,7 +729,7 @@ namespace ScopeGLTools
                 this.sBase._HT_ID = this.Thread_id;
                 this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
-                if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
+                if (this.audSampleRate != 0 && this.audChannels != 0 && this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
                 this.sBase.SelectConfig(0);
             }
@@ -740,7 +739,7 @@ namespace ScopeGLTools
                 this.sBase._HT_ID = this.Thread_id;
                 this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
-                if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
+                if (this.audSampleRate != 0 && this.audChannels != 0 && this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
                 this.sBase.SelectConfig(0);
             }
@@ -773,7 +772,7 @@ namespace ScopeGLTools
         /// </summary>
         /// <param name="GL_Display">The OpenGL window the TessScope uses for its rendering</param>
         /// <param name="HT_Data_Pub">A reference to a Aggregate PreData Publisher for which to pipe TessScope Data through</param>
-        /// <param name="mode">The Musical Operation to be constructed</param>
+        /// <param name="mode">The Scope Operation to be constructed</param>
         public virtual void ChangeScopeAdv(ref GLControl GL_Display, ref PreData_Publisher HT_Data_Pub, ScopeBase.ScopeMode mode = ScopeBase.ScopeMode.OFF)
         {
             #region Ensure Parameters are loaded properly
@@ -873,7 +872,7 @@ namespace ScopeGLTools
                 this.sBase._HT_ID = this.Thread_id;
                 this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
-                if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
+                if (this.audSampleRate != 0 && this.audChannels != 0 && this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
                 this.sBase.SelectConfig(0);
             }
@@ -883,7 +882,7 @@ namespace ScopeGLTools
                 this.sBase._HT_ID = this.Thread_id;
                 this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
-                if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
+                if (this.audSampleRate != 0 && this.audChannels != 0 && this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
                 this.sBase.SelectConfig(0);
             }
@@ -893,7 +892,7 @@ namespace ScopeGLTools
                 this.sBase._HT_ID = this.Thread_id;
                 this.sBase.SetupProjection(winWidth, winHeight);
                 // Configure the scope
-                if (this.audSampleRate != 0 && this.audChannels != 0 & this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
+                if (this.audSampleRate != 0 && this.audChannels != 0 && this.audBitDepth != 0 && this.audBuffer != 0)   // Configure the Scope
                 { this.sBase.Init(audSampleRate, audChannels, audBitDepth, audBuffer); }
                 this.sBase.SelectConfig(0);
             }

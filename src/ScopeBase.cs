@@ -1099,9 +1099,7 @@ namespace ScopeGLTools
             int FPS = Convert.ToInt32(sFPS);
             // filter out bouncing changes
             this.count++;
-            // Single & on bools evaluates both sides; the result matches && here since neither
-            // side has side effects.
-            if ((FPS >= (int)GL_FPS_MIN) & (FPS <= (int)GL_FPS_MAX))
+            if ((FPS >= (int)GL_FPS_MIN) && (FPS <= (int)GL_FPS_MAX))
             {
                 // remember this LOD and don't change it again.
                 LockScale = m_ScaleFactor;
@@ -1133,7 +1131,7 @@ namespace ScopeGLTools
             // right shift can take it to 0, which IsOKtoRun then rejects.
             count = 0;
             // do LOD
-            if ((FPS > 0) & (FPS <= 15))
+            if ((FPS > 0) && (FPS <= (int)GL_FPS_MIN))
             {
                 // use a bigger scale.
                 switch (m_ScaleFactor)
@@ -1156,7 +1154,7 @@ namespace ScopeGLTools
             }
             // A rate of exactly 30 also lands here after having been locked above, so it both
             // locks the scale and halves it in the same call.
-            if ((FPS >= (int)GL_FPS_MAX) & (FPS <= (int)GL_FPS_LOOP_LIMIT))
+            if ((FPS >= (int)GL_FPS_MAX) && (FPS <= (int)GL_FPS_LOOP_LIMIT))
             {
                 // this should be moving down the qauntized LOD's at a 1/time_loop_limit rate, more stable rate decrease fps settup
                 System.Threading.Thread.Sleep(FPS);
@@ -1191,7 +1189,7 @@ namespace ScopeGLTools
             if (m_ScaleFactor == 0)
             { return false; }
 
-            // Setup    (done)
+            // Setup
             if (m_Config == 0)
             { return false; }
 
