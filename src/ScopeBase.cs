@@ -282,11 +282,11 @@ namespace ScopeGLTools
                         // method; delegate equality makes that remove the earlier one.
                         // DataPrep_Pub must be set before this property changes, otherwise this
                         // throws.
-                        this.DataPrep_Pub.PrepResult_Event -= (new System.EventHandler<PrepdataEventArgs>(this.DataPrep_Pub_PrepResult_Event));
+                        this.DataPrep_Pub.PrepResult_Event -= this.DataPrep_Pub_PrepResult_Event;
                     }
                     else
                     {
-                        this.DataPrep_Pub.PrepResult_Event += ((new System.EventHandler<PrepdataEventArgs>(this.DataPrep_Pub_PrepResult_Event)));
+                        this.DataPrep_Pub.PrepResult_Event += this.DataPrep_Pub_PrepResult_Event;
                     }
                     HT_External_event = value;
                 }
@@ -347,7 +347,7 @@ namespace ScopeGLTools
         {
             if (HT_External_event)
             {
-                this.DataPrep_Pub.PrepResult_Event -= (new System.EventHandler<PrepdataEventArgs>(this.DataPrep_Pub_PrepResult_Event));
+                this.DataPrep_Pub.PrepResult_Event -= this.DataPrep_Pub_PrepResult_Event;
             }
         }
 

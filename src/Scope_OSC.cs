@@ -30,7 +30,7 @@ namespace ScopeGLTools
             GlControl = GL_Display;
 
             DataPrep_Pub = new PreData_Publisher();
-            DataPrep_Pub.PrepResult_Event += new System.EventHandler<PrepdataEventArgs>(DataPrep_Pub_PrepResult_Event);
+            DataPrep_Pub.PrepResult_Event += DataPrep_Pub_PrepResult_Event;
 
             m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
 
@@ -185,7 +185,7 @@ namespace ScopeGLTools
 
                 for (uint chan_Count = 0; chan_Count < Channels; chan_Count++)
                 {
-                    buf_yG = (float)(HT_Aud_Buffer[Cycles_Count, chan_Count]) / (float)bit_Comp * Win_Height;
+                    buf_yG = HT_Aud_Buffer[Cycles_Count, chan_Count] / bit_Comp * Win_Height;
 
                     vBuffer2[chan_Count].PosData[i].newVP(buf_x, buf_yG, 0);
                     // Channels 0 to 3 get distinct colours; any further channel is drawn in dark

@@ -31,7 +31,7 @@ namespace ScopeGLTools
             GlControl = GL_Display;
 
             DataPrep_Pub = new PreData_Publisher();
-            DataPrep_Pub.PrepResult_Event += new System.EventHandler<PrepdataEventArgs>(DataPrep_Pub_PrepResult_Event);
+            DataPrep_Pub.PrepResult_Event += DataPrep_Pub_PrepResult_Event;
 
             m_Config = GL_DRM_BMP | GL_LAC_IRE | GL_LOD_MED | GL_LUM_YUV;
 
@@ -103,7 +103,7 @@ namespace ScopeGLTools
             // Largest possible vector length for the bit depth, full scale on both axes: 16 bits
             // gives sqrt(2) * 65536, about 92682.
             float comp = (float)Math.Pow(2,bitsPerSample);
-            MaxMag = (float)Math.Sqrt((float)(comp * comp + comp * comp));
+            MaxMag = (float)Math.Sqrt(comp * comp + comp * comp);
             // Stored for window scaling; HT_DataPrep recomputes it each frame because the window
             // height may change.
             WinMaxMag = m_windowHeight / MaxMag;
@@ -228,8 +228,8 @@ namespace ScopeGLTools
 
                 // Right is x and left is y, scaled so that full scale spans the window whatever
                 // the bit depth.
-                buf_x = (float)audRight * WinMaxMag;
-                buf_y = (float)audLeft * WinMaxMag;
+                buf_x = audRight * WinMaxMag;
+                buf_y = audLeft * WinMaxMag;
 
                 // Computed in double so squaring 32-bit samples cannot overflow, e.g. 2147483647
                 // squared goes far past the int range.
@@ -244,7 +244,7 @@ namespace ScopeGLTools
 
                 // Blue fades as amplitude grows and reaches 0 at MaxMag / 3.3; louder samples go
                 // negative, which GL clamps to 0.
-                radBlue = 1 - rad / ((float)MaxMag / 3.3f) + 0;
+                radBlue = 1 - rad / (MaxMag / 3.3f);
 
                 vBuffer2[0].ColData[i].newVC(radL, radR, radBlue);
             }

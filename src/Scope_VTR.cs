@@ -32,7 +32,7 @@ namespace ScopeGLTools
         {
             GlControl = GL_Display;
             DataPrep_Pub = new PreData_Publisher();
-            DataPrep_Pub.PrepResult_Event += new EventHandler<PrepdataEventArgs>(DataPrep_Pub_PrepResult_Event);
+            DataPrep_Pub.PrepResult_Event += DataPrep_Pub_PrepResult_Event;
 
             // Default configuration value. The bit masks used later (3, 8, 256/512/768, 1024, 2048
             // and GL_DRM_FLAG) all read their settings from this value.

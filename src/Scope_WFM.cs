@@ -24,7 +24,7 @@ namespace ScopeGLTools
         public Scope_WFM(ref OpenTK.GLControl GL_Display)
             : this(GL_Display, new PreData_Publisher())
         {
-            DataPrep_Pub.PrepResult_Event += new EventHandler<PrepdataEventArgs>(DataPrep_Pub_PrepResult_Event);
+            DataPrep_Pub.PrepResult_Event += DataPrep_Pub_PrepResult_Event;
         }
 
         /// <summary>
