@@ -1043,20 +1043,20 @@ namespace ScopeGLTools
             // which dims the targets.
             GL.Color3(Red / 382.5f, Green / 382.5f, Blue / 382.5f);
 
-            float temp = VTR_MINI_TAR;
+            float barExtent = VTR_MINI_TAR;
             // Linear map of VTR_MINI_TAR. Example: 1 gives 2.3675675 - 1.7567568 = 0.6108107. The
             // result is scaled like the chroma, with full window height this time.
-            temp = 2.3675675f * temp - 1.7567568f; // converting degrees to the HEX value display
-            temp = temp / VTR_VISUAL_ADJ * m_windowHeight;
+            barExtent = 2.3675675f * barExtent - 1.7567568f; // converting degrees to the HEX value display
+            barExtent = barExtent / VTR_VISUAL_ADJ * m_windowHeight;
             float Lum; // yy
             if (bHD)
             {
                 // Luma and channels are scaled by sat_mode so the targets follow the 75% setting.
-                Lum = ((0.2126f) * (float)Red * sat_mode) + ((0.7152f) * (float)Green * sat_mode) + ((0.0722f) * (float)Blue * sat_mode); // high def
+                Lum = ((0.2126f) * Red * sat_mode) + ((0.7152f) * Green * sat_mode) + ((0.0722f) * Blue * sat_mode); // high def
             }
             else
             {
-                Lum = ((0.299f) * (float)Red * sat_mode) + ((0.587f) * (float)Green * sat_mode) + ((0.114f) * (float)Blue * sat_mode); // standard def
+                Lum = ((0.299f) * Red * sat_mode) + ((0.587f) * Green * sat_mode) + ((0.114f) * Blue * sat_mode); // standard def
             }
             m_U = VTR_U * (Blue * sat_mode - Lum);
             m_V = VTR_V * (Red * sat_mode - Lum);
@@ -1067,20 +1067,20 @@ namespace ScopeGLTools
             rad = rad / VTR_VISUAL_ADJ * (m_windowHeight / 2);
 
             // Angle of the target in degrees, measured counter-clockwise from the +U (X) axis.
-            float adj = (float)Math.Atan2(m_V, m_U);
-            adj = (adj * 180) / (float)PI;
+            float angle = (float)Math.Atan2(m_V, m_U);
+            angle = (angle * 180) / (float)PI;
 
             // main circle target
-            gluPartialDisk(rad - 0.5f, 4, -1 * ((adj - 88) + VTR_MINI_TAR), 5, 0f);
+            gluPartialDisk(rad - 0.5f, 4, -1 * ((angle - 88) + VTR_MINI_TAR), 5, 0f);
 
             // bar in circle
             GL.PushMatrix();
             // The bar is drawn along X and rotated to the target angle, so it crosses the circle
             // radially.
-            GL.Rotate(adj, 0f, 0f, 1f);
+            GL.Rotate(angle, 0f, 0f, 1f);
             GL.Begin(PrimitiveType.Lines);
-            GL.Vertex3(rad - 0.5f - temp, 0f, 0f);
-            GL.Vertex3(rad + 0.5f + temp, 0f, 0f);
+            GL.Vertex3(rad - 0.5f - barExtent, 0f, 0f);
+            GL.Vertex3(rad + 0.5f + barExtent, 0f, 0f);
             GL.End();
             GL.PopMatrix();
 
@@ -1089,30 +1089,30 @@ namespace ScopeGLTools
             float MinY = 1;
             // Arcs at 120% and 80% of the target radius, one on each side of the target angle,
             // form the inner and outer edges of the box.
-            gluPartialDisk((rad) * 1.2f - 0.5f, 4, -1 * ((adj - 90) - VTR_MINI_TAR * MinX), 10 - VTR_MINI_TAR * MinY, 0f);
-            gluPartialDisk((rad) * 1.2f - 0.5f, 4, -1 * ((adj - 90) + VTR_MINI_TAR * MinX), (10 - VTR_MINI_TAR * MinY) * -1, 0f);
+            gluPartialDisk((rad) * 1.2f - 0.5f, 4, -1 * ((angle - 90) - VTR_MINI_TAR * MinX), 10 - VTR_MINI_TAR * MinY, 0f);
+            gluPartialDisk((rad) * 1.2f - 0.5f, 4, -1 * ((angle - 90) + VTR_MINI_TAR * MinX), (10 - VTR_MINI_TAR * MinY) * -1, 0f);
 
-            gluPartialDisk((rad) * 0.8f - 0.5f, 4, -1 * ((adj - 90) - VTR_MINI_TAR * MinX), 10 - VTR_MINI_TAR * MinY, 0f);
-            gluPartialDisk((rad) * 0.8f - 0.5f, 4, -1 * ((adj - 90) + VTR_MINI_TAR * MinX), (10 - VTR_MINI_TAR * MinY) * -1, 0f);
+            gluPartialDisk((rad) * 0.8f - 0.5f, 4, -1 * ((angle - 90) - VTR_MINI_TAR * MinX), 10 - VTR_MINI_TAR * MinY, 0f);
+            gluPartialDisk((rad) * 0.8f - 0.5f, 4, -1 * ((angle - 90) + VTR_MINI_TAR * MinX), (10 - VTR_MINI_TAR * MinY) * -1, 0f);
 
             GL.PushMatrix();
-            // Radial side lines at adj - 10 degrees. The rotation by 20 below puts the second set
-            // at adj + 10. Each line leaves a gap of temp around the target radius.
-            GL.Rotate(adj - (10), 0f, 0f, 1f);
+            // Radial side lines at angle - 10 degrees. The rotation by 20 below puts the second set
+            // at angle + 10. Each line leaves a gap of barExtent around the target radius.
+            GL.Rotate(angle - (10), 0f, 0f, 1f);
             GL.Begin(PrimitiveType.Lines);
             GL.Vertex3((rad) * 1.2f + 0.5f, 0f, 0f);
-            GL.Vertex3((rad) * 1.0f + 0.5f + temp, 0f, 0f);
+            GL.Vertex3((rad) * 1.0f + 0.5f + barExtent, 0f, 0f);
 
-            GL.Vertex3((rad) * 1.0f + 0.5f - temp, 0f, 0f);
+            GL.Vertex3((rad) * 1.0f + 0.5f - barExtent, 0f, 0f);
             GL.Vertex3((rad) * 0.8f - 0.5f, 0f, 0f);
             GL.End();
 
             GL.Rotate((20), 0f, 0f, 1f);
             GL.Begin(PrimitiveType.Lines);
             GL.Vertex3((rad) * 1.2f + 0.5f, 0f, 0f);
-            GL.Vertex3((rad) * 1.0f + 0.5f + temp, 0f, 0f);
+            GL.Vertex3((rad) * 1.0f + 0.5f + barExtent, 0f, 0f);
 
-            GL.Vertex3((rad) * 1.0f + 0.5f - temp, 0f, 0f);
+            GL.Vertex3((rad) * 1.0f + 0.5f - barExtent, 0f, 0f);
             GL.Vertex3((rad) * 0.8f - 0.5f, 0f, 0f);
             GL.End();
 

@@ -1261,20 +1261,20 @@ namespace ScopeGLTools
         /// </summary>
         protected void YUVTargets(float Red, float Green, float Blue, String Char, bool bHD = false)
         {
-            float YUVRatio_V, YUVRatio_H;
-            float YUVRatioCalc;
+            float radius, angle;
+            float barExtent;
             float Luma;
             //Colors.
             GL.Color3(Red / (255 * 1.5f), Green / (255 * 1.5f), Blue / (255 * 1.5f));
 
-            YUVRatioCalc = VTR_MINI_TAR;
+            barExtent = VTR_MINI_TAR;
 
 
             // This linear mapping sets the half-length of each target's bar from VTR_MINI_TAR. For
             // example, VTR_MINI_TAR = 2 gives 2.3675675 * 2 - 1.7567568 ≈ 2.978 before it is
             // scaled by VTR_VISUAL_ADJ and the window height.
-            YUVRatioCalc = 2.3675675f * YUVRatioCalc - 1.7567568f;
-            YUVRatioCalc = (YUVRatioCalc / VTR_VISUAL_ADJ) * (m_windowHeight);
+            barExtent = 2.3675675f * barExtent - 1.7567568f;
+            barExtent = (barExtent / VTR_VISUAL_ADJ) * (m_windowHeight);
 
 
             if (bHD == true)
@@ -1282,38 +1282,38 @@ namespace ScopeGLTools
                 // HD targets weight luma with 0.2126/0.7152/0.0722. For pure red (255) at sat_mode
                 // 1, luma ≈ 54.2, against ≈ 76.2 with the SD weights below. This is why the two
                 // lists place the targets at different angles and radii.
-                Luma = 0.2126f * (float)Red * sat_mode + 0.7152f * (float)Green * sat_mode + 0.0722f * (float)Blue * sat_mode;
+                Luma = 0.2126f * Red * sat_mode + 0.7152f * Green * sat_mode + 0.0722f * Blue * sat_mode;
             }
             else
             {
                 // SD targets use 0.299/0.587/0.114. sat_mode scales the luma and the channels here
                 // in the same way it scales pixel channels, so targets follow the saturation
                 // setting in force when Init compiled the lists.
-                Luma = 0.299f * (float)Red * sat_mode + 0.587f * (float)Green * sat_mode + 0.114f * (float)Blue * sat_mode;
+                Luma = 0.299f * Red * sat_mode + 0.587f * Green * sat_mode + 0.114f * Blue * sat_mode;
             }
             m_U = VTR_U * (Blue * sat_mode - Luma);
             m_V = VTR_V * (Red * sat_mode - Luma);
 
             // The target's radius is the length of the (U, V) vector, so it lands where a pixel of
             // the same colour would plot.
-            YUVRatio_V = (float)Math.Sqrt((double)(m_U * m_U + m_V * m_V));
-            YUVRatio_V = (YUVRatio_V / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
+            radius = (float)Math.Sqrt(m_U * m_U + m_V * m_V);
+            radius = (radius / VTR_VISUAL_ADJ) * (m_windowHeight / 2f);
             // The angle is measured with V on the y axis and U on the x axis, matching the way
             // HT_DataPrep places points. It is converted to degrees because GL.Rotate and
             // gluPartialDisk take degrees. For example, U = 0 and V > 0 gives 90.
-            YUVRatio_H = (float)Math.Atan2(m_V, (double)m_U);
-            YUVRatio_H = YUVRatio_H * 180f / (float)PI;
+            angle = (float)Math.Atan2(m_V, m_U);
+            angle = angle * 180f / (float)PI;
             //Color Disk at Center
-            gluPartialDisk(YUVRatio_V - 0.5f, 4, -(YUVRatio_H - 88 + VTR_MINI_TAR), (int)5, 0f);
+            gluPartialDisk(radius - 0.5f, 4, -(angle - 88 + VTR_MINI_TAR), 5, 0f);
 
             //Color Bar through Center.
             GL.PushMatrix();
             // Rotating by the target angle lets the bar be drawn along the x axis and still pass
             // radially through the target.
-            GL.Rotate(YUVRatio_H, 0, 0, 1);
+            GL.Rotate(angle, 0, 0, 1);
             GL.Begin(PrimitiveType.Lines);
-            GL.Vertex3(YUVRatio_V - 0.5f - YUVRatioCalc, 0, 0);
-            GL.Vertex3(YUVRatio_V + 0.5f + YUVRatioCalc, 0, 0);
+            GL.Vertex3(radius - 0.5f - barExtent, 0, 0);
+            GL.Vertex3(radius + 0.5f + barExtent, 0, 0);
             GL.End();
             GL.PopMatrix();
 
@@ -1322,28 +1322,28 @@ namespace ScopeGLTools
             Single spread = 1f;
             // The outer and inner arcs sit at 1.2 and 0.8 of the target radius. Each pair is drawn
             // with opposite sweeps so the arcs open away from the target angle on both sides.
-            gluPartialDisk(YUVRatio_V * 1.2f - 0.5f, 4, -(YUVRatio_H - 90 - (VTR_MINI_TAR) * offset), 10 - (VTR_MINI_TAR * spread), (float)0);
-            gluPartialDisk(YUVRatio_V * 1.2f - 0.5f, 4, -(YUVRatio_H - 90 + (VTR_MINI_TAR) * offset), -(10 - (VTR_MINI_TAR * spread)), (float)0);
-            gluPartialDisk(YUVRatio_V * .8f - 0.5f, 4, -(YUVRatio_H - 90 - (VTR_MINI_TAR) * offset), 10 - (VTR_MINI_TAR * spread), (float)0);
-            gluPartialDisk(YUVRatio_V * .8f - 0.5f, 4, -(YUVRatio_H - 90 + (VTR_MINI_TAR) * offset), -(10 - (VTR_MINI_TAR * spread)), (float)0);
+            gluPartialDisk(radius * 1.2f - 0.5f, 4, -(angle - 90 - (VTR_MINI_TAR) * offset), 10 - (VTR_MINI_TAR * spread), 0f);
+            gluPartialDisk(radius * 1.2f - 0.5f, 4, -(angle - 90 + (VTR_MINI_TAR) * offset), -(10 - (VTR_MINI_TAR * spread)), 0f);
+            gluPartialDisk(radius * .8f - 0.5f, 4, -(angle - 90 - (VTR_MINI_TAR) * offset), 10 - (VTR_MINI_TAR * spread), 0f);
+            gluPartialDisk(radius * .8f - 0.5f, 4, -(angle - 90 + (VTR_MINI_TAR) * offset), -(10 - (VTR_MINI_TAR * spread)), 0f);
 
             //Color Bars for the Outer Targets.
             GL.PushMatrix();
             // The first bar pair is drawn 10 degrees before the target angle. The following +20
             // rotation puts the second pair 10 degrees after it, and PopMatrix undoes both.
-            GL.Rotate(YUVRatio_H - 10, 0, 0, 1);
+            GL.Rotate(angle - 10, 0, 0, 1);
             GL.Begin(PrimitiveType.Lines);
-            GL.Vertex3(YUVRatio_V * 1.2f + 0.5f, 0, 0);
-            GL.Vertex3(YUVRatio_V * 1.0f + 0.5f + YUVRatioCalc, 0, 0);
-            GL.Vertex3(YUVRatio_V * 1.0f + 0.5f - YUVRatioCalc, 0, 0);
-            GL.Vertex3(YUVRatio_V * .8f - 0.5f, 0, 0);
+            GL.Vertex3(radius * 1.2f + 0.5f, 0, 0);
+            GL.Vertex3(radius * 1.0f + 0.5f + barExtent, 0, 0);
+            GL.Vertex3(radius * 1.0f + 0.5f - barExtent, 0, 0);
+            GL.Vertex3(radius * .8f - 0.5f, 0, 0);
             GL.End();
             GL.Rotate(20, 0, 0, 1);
             GL.Begin(PrimitiveType.Lines);
-            GL.Vertex3(YUVRatio_V * 1.2f + 0.5f, 0, 0);
-            GL.Vertex3(YUVRatio_V * 1.0f + 0.5f + YUVRatioCalc, 0, 0);
-            GL.Vertex3(YUVRatio_V * 1.0f + 0.5f - YUVRatioCalc, 0, 0);
-            GL.Vertex3(YUVRatio_V * .8f - 0.5f, 0, 0);
+            GL.Vertex3(radius * 1.2f + 0.5f, 0, 0);
+            GL.Vertex3(radius * 1.0f + 0.5f + barExtent, 0, 0);
+            GL.Vertex3(radius * 1.0f + 0.5f - barExtent, 0, 0);
+            GL.Vertex3(radius * .8f - 0.5f, 0, 0);
             GL.End();
             GL.PopMatrix();
         }
