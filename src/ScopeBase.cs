@@ -945,12 +945,12 @@ namespace ScopeGLTools
                 GL.Disable(EnableCap.CullFace);
                 GlControl.SwapBuffers();
                 _HTisRendReady = false;
-                return (true);
+                return true;
             }
             else
             {
                 _HTisRendReady = false;
-                return (true);
+                return true;
             }
         }
 

@@ -399,7 +399,7 @@ namespace ScopeGLTools
                 ChanVal0 = (bin0_MaxdB - MIN_DB) * 100 / (MAX_DB - MIN_DB);
                 ChanVal1 = (bin1_MaxdB - MIN_DB) * 100 / (MAX_DB - MIN_DB);
 
-                bin0_OlddB = ChanVal0 + (float)DECAY_DB;
+                bin0_OlddB = ChanVal0 + DECAY_DB;
                 bin1_OlddB = ChanVal1 + (float)DECAY_DB;
             }
 #region "Drawing

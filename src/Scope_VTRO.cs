@@ -532,7 +532,7 @@ namespace ScopeGLTools
                                 // skipped by m_ScaleFactor are never read, so the stream would
                                 // otherwise be out of step. Within a row, ReadByte advances the
                                 // position.
-                                len = (0 + (ij * m_ImgX)) * 3;
+                                len = ij * m_ImgX * 3;
                                 HT_Memstr.Position = len;
                                 for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                                 {
@@ -572,7 +572,7 @@ namespace ScopeGLTools
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
-                                len = (0 + (ij * m_ImgX)) * 3;
+                                len = ij * m_ImgX * 3;
                                 HT_Memstr.Position = len;
                                 for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                                 {
@@ -610,7 +610,7 @@ namespace ScopeGLTools
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
-                                len = (0 + (ij * m_ImgX)) * 4;
+                                len = ij * m_ImgX * 4;
                                 HT_Memstr.Position = len;
                                 for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                                 {
@@ -652,7 +652,7 @@ namespace ScopeGLTools
                         {
                             for (uint ij = 0; ij <= (m_ImgY - 1); ij = ij + m_ScaleFactor)
                             {
-                                len = (0 + (ij * m_ImgX)) * 4;
+                                len = ij * m_ImgX * 4;
                                 HT_Memstr.Position = len;
                                 for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                                 {
@@ -695,7 +695,7 @@ namespace ScopeGLTools
                             {
                                 // The 54-byte header is added to every row seek, not only to the
                                 // first one.
-                                len = BMP_OFFSET + (0 + (ij * m_ImgX)) * 4;
+                                len = BMP_OFFSET + ij * m_ImgX * 4;
                                 HT_Memstr.Position = len;
                                 for (uint ii = 0; ii <= (m_ImgX - 1); ii++)
                                 {
@@ -892,7 +892,7 @@ namespace ScopeGLTools
             uint opt;
             opt = m_Config & GL_DRM_FLAG;
             // This default colour applies only until a layout branch sets its own.
-            GL.Color3(0.1f, (float).8f, 0.1f);
+            GL.Color3(0.1f, 0.8f, 0.1f);
             switch (opt)
             {
                 case GL_DRM_RGB_PNT:
